@@ -179,4 +179,22 @@ public partial class PrologueOfDeSantaFamily : Script
         GTA.UI.Screen.ShowSubtitle(GetText("Msg_PressYorN"), 5000);
         activityStage = ActivityStage.InviteReceived;
     }
+
+    /// <summary>
+    /// A phone text from Amanda: a ticker naming her, with the SMS tone.
+    /// </summary>
+    private void ShowAmandaMessageReceived(string message)
+    {
+        GTA.UI.Notification.PostTicker("~b~Amanda:~w~ " + message, false, false);
+        GTA.Audio.PlaySoundFrontendAndForget("SMS_RECEIVED_OS", "CELL_PHONE_OS_MC_MICHAEL_SOUNDSET");
+    }
+
+    /// <summary>
+    /// Michael's phone text to Amanda: a ticker naming him, with the SMS tone.
+    /// </summary>
+    private void ShowAmandaMessageSent(string message)
+    {
+        GTA.UI.Notification.PostTicker("~b~Michael:~w~ " + message, false, false);
+        GTA.Audio.PlaySoundFrontendAndForget("SMS_RECEIVED_OS", "CELL_PHONE_OS_MC_MICHAEL_SOUNDSET");
+    }
 }

@@ -6,6 +6,7 @@ using GTA.UI;
 using GTA.Math;
 using GTA.Native;
 using NativeUI;
+using Screen = GTA.UI.Screen;
 
 public partial class PrologueOfDeSantaFamily : Script
 {

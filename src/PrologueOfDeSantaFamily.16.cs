@@ -21,4 +21,14 @@ public partial class PrologueOfDeSantaFamily : Script
         else if (lang == Language.Bengali) return bengali;
         else return "";
     }
+
+    /// <summary>
+    /// Returns the text at lang's place in the order English, UrduHindi, Punjabi, Italian, Russian,
+    /// Portuguese, Tamil, Spanish, Polish, Persian, Arabic, Chinese, French, Marathi, Indonesian,
+    /// Japanese, Bengali, which is the order of the Language enum.
+    /// </summary>
+    private string PickAll(Language lang, params string[] texts)
+    {
+        return texts[(int)lang];
+    }
 }

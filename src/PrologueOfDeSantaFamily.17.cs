@@ -2,6 +2,7 @@ using GTA;
 using GTA.Math;
 using GTA.Native;
 using System;
+using System.Collections.Generic;
 
 public partial class PrologueOfDeSantaFamily : Script
 {
@@ -20,5 +21,23 @@ public partial class PrologueOfDeSantaFamily : Script
         else if (english.StartsWith("Amanda:")) e = "Amanda: " + e;
         else if (english.StartsWith("Michael:")) e = "Michael: " + e;
         return e;
+    }
+
+    /// <summary>
+    /// A line in a language that has no ready text: the English line through GenericTranslateText.
+    /// </summary>
+    private string AutoTranslateText(string key, string english, Language lang)
+    {
+        return GenericTranslateText(english, lang);
+    }
+
+    /// <summary>
+    /// Each line of a group that has no ready text in lang, in the same order.
+    /// </summary>
+    private List<string> AutoTranslateCommonList(string key, List<string> english, Language lang)
+    {
+        List<string> lines = new List<string>();
+        foreach (string line in english) lines.Add(AutoTranslateText(key, line, lang));
+        return lines;
     }
 }

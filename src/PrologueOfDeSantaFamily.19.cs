@@ -458,4 +458,12 @@ public partial class PrologueOfDeSantaFamily : GTA.Script
         string translated = TranslateMarriageCore(core, language);
         return speakerPrefix + translated;
     }
+
+    /// <summary>
+    /// The spoken part of a marriage line in a language that has no ready text for it.
+    /// </summary>
+    private string TranslateMarriageCore(string core, Language language)
+    {
+        return GenericTranslateText(core, language);
+    }
 }

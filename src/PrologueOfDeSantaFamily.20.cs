@@ -187,6 +187,52 @@ public partial class PrologueOfDeSantaFamily : Script
         return key;
     }
 
+    private string GetRandomText(string key)
+    {
+        return GetRandomText(key, InferListCategory(key));
+    }
+
+    private string GetText(string key)
+    {
+        return GetText(key, InferListCategory(key));
+    }
+
+    /// <summary>
+    /// The textDb line in the category's language, English where that language has none; keys
+    /// with no textDb entry come from GetBuiltInText.
+    /// </summary>
+    private string GetText(string key, PrologueOfDeSantaFamily.TextCategory category)
+    {
+        PrologueOfDeSantaFamily.Language lang = GetLanguageForCategory(category);
+        if (!textDb.ContainsKey(key)) return GetBuiltInText(key, category, lang);
+        string text;
+        if (textDb[key].TryGetValue(lang, out text) && !string.IsNullOrEmpty(text)) return text;
+        return textDb[key][PrologueOfDeSantaFamily.Language.English];
+    }
+
+    private PrologueOfDeSantaFamily.Language GetLanguageForCategory(PrologueOfDeSantaFamily.TextCategory category)
+    {
+        switch (category)
+        {
+            case PrologueOfDeSantaFamily.TextCategory.Message: return messagesLanguage;
+            case PrologueOfDeSantaFamily.TextCategory.Instruction: return instructionsLanguage;
+            case PrologueOfDeSantaFamily.TextCategory.Menu: return menuLanguage;
+            default: return dialogueLanguage;
+        }
+    }
+
+    /// <summary>
+    /// The key's prefix names its category: Msg_ messages, Sub_ instructions, the room menu and
+    /// timer labels menu text; everything else is dialogue.
+    /// </summary>
+    private PrologueOfDeSantaFamily.TextCategory InferListCategory(string key)
+    {
+        if (key.StartsWith("Msg_")) return PrologueOfDeSantaFamily.TextCategory.Message;
+        if (key.StartsWith("Sub_")) return PrologueOfDeSantaFamily.TextCategory.Instruction;
+        if (key.StartsWith("RoomMenu_") || key.StartsWith("RoomTimer") || key == "RoomHangoutTitle") return PrologueOfDeSantaFamily.TextCategory.Menu;
+        return PrologueOfDeSantaFamily.TextCategory.Dialogue;
+    }
+
     private List<string> GetTextList(string key)
     {
         return GetTextList(key, InferListCategory(key));

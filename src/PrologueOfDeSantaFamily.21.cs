@@ -41,8 +41,8 @@ public partial class PrologueOfDeSantaFamily : Script
         Text("Home_Amanda_Left", "Amanda went home.");
 
         // Activities: the invites, Amanda's replies and the outing itself.
-        Lines("Activity_Invites", "Want to go to the beach?", "Shall we go for a long drive?", "Want to watch a movie?", "Let's go to the amusement pier.");
-        Lines("Random_Invites", "Hey, are you free?", "I'm a bit bored.", "Want to go out?", "Come spend some time with me.");
+        Lines("Activity_Invites", "Want to do {ACT} today?", "Shall we go for {ACT}?", "How about {ACT} together?", "Let's do {ACT}.");
+        Lines("Random_Invites", "Hey, are you free? Let's do {ACT}.", "I'm a bit bored. {ACT}, maybe?", "Want to go out? I'm thinking {ACT}.", "Come spend some time with me. {ACT}?");
         Lines("Activity_Accepts", "Yes, let's go.", "Sounds good.", "I'm ready.");
         Lines("General_Excuses", "Not now, I'm busy.", "Not today, sorry.", "Maybe later.");
         Lines("General_Excuses_Michael", "Dad is watching me.", "Michael is around, it's too risky.");

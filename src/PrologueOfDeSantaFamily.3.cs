@@ -7,6 +7,7 @@ using GTA.Math;
 using GTA.Native;
 using GTA.UI;
 using NativeUI;
+using Screen = GTA.UI.Screen;
 
 public partial class PrologueOfDeSantaFamily : Script
 {
