@@ -66,6 +66,8 @@ public partial class PrologueOfDeSantaFamily : Script
                         RickBlip = Rick.AddBlip();
                         RickBlip.Color = BlipColor.Red;
                         RickBlip.Name = "Rick";
+                        // Each run places its own guards, also one asked for again after a failure.
+                        guardsSpawned = false;
                         RickMissionState = 2;
                     }
                 }
