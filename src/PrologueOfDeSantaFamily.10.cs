@@ -13,8 +13,8 @@ public partial class PrologueOfDeSantaFamily : Script
         {
             if (amanda != null && amanda.Exists()) amanda.Delete();
             if (spawnedCar != null && spawnedCar.Exists()) spawnedCar.Delete();
-            // Resetting these flags and restoring the blip lets the prologue be started again from
-            // scratch.
+            // Resetting these flags and restoring the blip lets the prologue be started again at
+            // the help blip, where ProcessIntroMission makes the car and Amanda again.
             amanda = null; spawnedCar = null; missionStarted = false; amandaFollowing = false; inCarWithAmanda = false; spawnedOnLoad = false;
             CreateMissionBlip();
             GTA.UI.Notification.PostTicker(GetText("Msg_MissionFailedDied"), false, false);

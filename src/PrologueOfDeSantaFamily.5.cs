@@ -645,17 +645,17 @@ public partial class PrologueOfDeSantaFamily : Script
                 introMissionStage = IntroMissionStage.WaitAwayForHelp;
             }
         }
-        else if (introMissionStage == IntroMissionStage.WaitAwayForHelp)
+        else if (introMissionStage == IntroMissionStage.WaitAwayForHelp || (introMissionStage == IntroMissionStage.HelpBlip && !spawnedOnLoad))
         {
             // The help blip appears only once the player is at least IntroHelpBlipDistance away
-            // from the strip club point.
+            // from the strip club point. A mission failure at the help blip clears spawnedOnLoad,
+            // so the car, Amanda and the home blip are made again here.
             if (player.Position.DistanceTo(introRentBlipPos) >= IntroHelpBlipDistance)
             {
                 TryCreateVehicle();
                 TryCreateAmanda();
                 CreateHomeBlip();
-                // Marks the car and Amanda as spawned, so the load-time spawn does not create
-                // duplicates.
+                // Marks the car and Amanda as spawned, so this branch does not create duplicates.
                 spawnedOnLoad = true;
 
                 introMissionStage = IntroMissionStage.HelpBlip;
