@@ -50,9 +50,8 @@ public partial class PrologueOfDeSantaFamily : Script
         
         if (amandaMissionState > 0 && !amandaMissionCompleted)
         {
-            if (amanda != null && amanda.Exists()) amanda.Delete();
-            if (amandaCar != null && amandaCar.Exists()) amandaCar.Delete();
             if (beverly != null && beverly.Exists()) beverly.Delete();
+            if (amandaCar != null && amandaCar.Exists()) amandaCar.Delete();
             if (activityBlip != null) activityBlip.Delete();
             foreach (var g in amandaGuards) if (g != null && g.Exists()) g.Delete(); amandaGuards.Clear();
             if (amanda != null && amanda.Exists()) amanda.Delete();
