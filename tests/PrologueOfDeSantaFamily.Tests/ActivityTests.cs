@@ -22,13 +22,10 @@ namespace PrologueOfDeSantaFamily.Tests
             "I already said no. Ask me again later.", "Give me a minute, Michael.", "Stop asking, I said not now.",
         };
 
-        // The first tick after loading may already bring a random invite (a 5 % roll at 12:00);
-        // it is turned down so the menu request is not answered with "a plan already".
         private void StartAt(string hour)
         {
             StartAfterStory(10);
             Run("time " + hour);
-            if (Shown(Prompt)) Run("key N");
             ClearOutput();
         }
 

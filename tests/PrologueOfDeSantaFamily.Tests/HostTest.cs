@@ -29,13 +29,17 @@ namespace PrologueOfDeSantaFamily.Tests
 
         protected string Ini => File.ReadAllText(IniPath);
 
-        /// <summary>Loads the mod, after writing the INI lines given (none: a first start).</summary>
+        /// <summary>
+        /// Loads the mod, after writing the INI lines given (none: a first start). Its first frame
+        /// runs at 21:00, when Amanda sends no invite of her own, so no invite of chance stands in
+        /// the way of a test's first request.
+        /// </summary>
         protected void Start(params string[] iniLines)
         {
             if (iniLines.Length > 0) File.WriteAllText(IniPath, string.Join("\n", iniLines) + "\n");
             string dll = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PrologueOfDeSantaFamily.dll");
             host = new Host(dll);
-            Run("tick");
+            Run("time 21");
         }
 
         /// <summary>A story already done: the intro finished and the given average in every stat.</summary>

@@ -63,10 +63,8 @@ namespace PrologueOfDeSantaFamily.Tests
         public void ArrestDuringAnActivityPostsBusted()
         {
             StartAfterStory(10);
-            // N turns down an invite of hers that may have come on the first frame; from 6 to 8
-            // o'clock no other comes and no night excuse is given. She still refuses 30 % of
-            // requests, and a refusal blocks asking again for a minute.
-            Run("key N");
+            // From 6 to 8 o'clock no invite of hers comes and no night excuse is given. She still
+            // refuses 30 % of requests, and a refusal blocks asking again for a minute.
             for (int i = 0; i < 8 && !Shown("BLIP name Amanda House"); i++)
             {
                 ClearOutput();

@@ -13,13 +13,10 @@ namespace PrologueOfDeSantaFamily.Tests
         // The spot by Amanda's bed where the visit turns back; no blip marks it.
         private const string Bed = "goto -793.26 337.6 153.79";
 
-        // After the story with the missions of that average done; a random daytime invite that
-        // may come on the first frame is declined (and its prompt left to go off the screen), then
-        // the clock is set to the hour given.
+        // After the story with the missions of that average done, at the hour given.
         private void StartAt(int hour, int stat, params string[] missionsDone)
         {
             StartAfterStory(stat, missionsDone);
-            if (Shown(Prompt)) Run("key N", "wait 6");
             ClearOutput();
             Run("time " + hour);
         }

@@ -21,7 +21,6 @@ namespace PrologueOfDeSantaFamily.Tests
         public void InviteNamesTheActivityInEnglish()
         {
             StartAfterStory(0);
-            Run("key N"); // turns down a day-time invite that may come on the first frame
             ChooseBeach();
             string invite = WaitFor("TICKER ~b~Michael:~w~");
             Assert.Contains("Beach", invite);
@@ -35,8 +34,6 @@ namespace PrologueOfDeSantaFamily.Tests
         public void NightInvitePromptFollowsTheInputMethod(string inputMethod, string prompt)
         {
             StartAfterStory(50, "JMC=100", "InputMethod=" + inputMethod);
-            // A day-time invite may come on the first frame: turn it down and let its prompt go.
-            Run(inputMethod == "Keyboard" ? "key N" : "control ScriptPadLeft", "wait 6");
             ClearOutput();
             Run("time 23", "tick 2");
             Assert.True(Shown("TICKER ~b~Amanda:~w~"));
