@@ -53,17 +53,6 @@ namespace PrologueOfDeSantaFamily.Tests
             throw new Xunit.Sdk.XunitException("Amanda refused ten times");
         }
 
-        // Moves the player (and his vehicle) to the blip of that name, read from `blips`.
-        private void GoToBlip(string name)
-        {
-            int before = host.Output.Count;
-            Run("blips");
-            string line = host.Output.Skip(before).FirstOrDefault(l => l.Contains("] BLIP " + name + " at "));
-            Assert.True(line != null, "no blip " + name);
-            Match at = Regex.Match(line, @" at (\S+),(\S+),(\S+) color");
-            Run("goto " + at.Groups[1] + " " + at.Groups[2] + " " + at.Groups[3]);
-        }
-
         private string CurrentDemand()
         {
             int before = host.Output.Count;

@@ -65,6 +65,17 @@ namespace PrologueOfDeSantaFamily.Tests
             throw new Xunit.Sdk.XunitException("no output line with \"" + text + "\"; last lines:\n" + string.Join("\n", host.Output.Skip(Math.Max(0, host.Output.Count - 30))));
         }
 
+        /// <summary>Reads the blip list as the player's map and goes (with his vehicle) to the blip of that name.</summary>
+        protected void GoToBlip(string name)
+        {
+            int from = host.Output.Count;
+            Run("blips");
+            string line = host.Output.Skip(from).LastOrDefault(l => l.Contains("BLIP " + name + " at "));
+            Assert.True(line != null, "no blip \"" + name + "\" on the map:\n" + string.Join("\n", host.Output.Skip(from)));
+            string at = line.Substring(line.IndexOf(" at ") + 4).Split(' ')[0];
+            Run("goto " + at.Replace(',', ' '));
+        }
+
         protected bool Shown(string text) => host.Output.Any(l => l.Contains(text));
 
         /// <summary>Forgets the output so far, so later checks see only what comes next.</summary>

@@ -189,17 +189,6 @@ namespace PrologueOfDeSantaFamily.Tests
             Run("key H", "control FrontendAccept", "control FrontendAccept", "control FrontendCancel", "control FrontendCancel");
         }
 
-        // Reads the blip list as the player's map and walks (or drives) to the blip of that name.
-        private void GoToBlip(string name)
-        {
-            int from = host.Output.Count;
-            Run("blips");
-            string line = host.Output.Skip(from).LastOrDefault(l => l.Contains("BLIP " + name + " at "));
-            Assert.True(line != null, "no blip \"" + name + "\" on the map:\n" + string.Join("\n", host.Output.Skip(from)));
-            string at = line.Substring(line.IndexOf(" at ") + 4).Split(' ')[0];
-            Run("goto " + at.Replace(',', ' '));
-        }
-
         // Amanda is in the player's car: hospital, bill, then her house.
         private void DriveAmandaToHospitalAndHome()
         {

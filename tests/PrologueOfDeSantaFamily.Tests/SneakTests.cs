@@ -24,16 +24,6 @@ namespace PrologueOfDeSantaFamily.Tests
         private void AskForRoomHangout() =>
             Run("key H", "control FrontendAccept", "control FrontendDown", "control FrontendDown", "control FrontendDown", "control FrontendAccept");
 
-        // Reads the blip list as the player's map and walks to the blip of that name.
-        private void GoToBlip(string name)
-        {
-            int from = host.Output.Count;
-            Run("blips");
-            string line = host.Output.Skip(from).LastOrDefault(l => l.Contains("BLIP " + name + " at "));
-            Assert.True(line != null, "no blip \"" + name + "\" on the map:\n" + string.Join("\n", host.Output.Skip(from)));
-            Run("goto " + Regex.Match(line, " at (\\S+) ").Groups[1].Value.Replace(',', ' '));
-        }
-
         // From the invite's answer: the street by the house, the door, inside.
         private void SneakIn()
         {
