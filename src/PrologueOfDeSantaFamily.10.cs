@@ -181,20 +181,19 @@ public partial class PrologueOfDeSantaFamily : Script
     }
 
     /// <summary>
-    /// A phone text from Amanda: a ticker naming her, with the SMS tone.
+    /// A phone text from Amanda: a ticker naming her. The callers that want the SMS tone play it
+    /// right after, as the invites do.
     /// </summary>
     private void ShowAmandaMessageReceived(string message)
     {
         GTA.UI.Notification.PostTicker("~b~Amanda:~w~ " + message, false, false);
-        GTA.Audio.PlaySoundFrontendAndForget("SMS_RECEIVED_OS", "CELL_PHONE_OS_MC_MICHAEL_SOUNDSET");
     }
 
     /// <summary>
-    /// Michael's phone text to Amanda: a ticker naming him, with the SMS tone.
+    /// Michael's phone text to Amanda: a ticker naming him.
     /// </summary>
     private void ShowAmandaMessageSent(string message)
     {
         GTA.UI.Notification.PostTicker("~b~Michael:~w~ " + message, false, false);
-        GTA.Audio.PlaySoundFrontendAndForget("SMS_RECEIVED_OS", "CELL_PHONE_OS_MC_MICHAEL_SOUNDSET");
     }
 }
