@@ -44,7 +44,7 @@ public partial class PrologueOfDeSantaFamily : Script
                 amandaGuards.Clear();
             }
 
-            if (amanda != null && amanda.Exists()) amanda.Delete();
+            if (beverly != null && beverly.Exists()) beverly.Delete();
             if (amandaCar != null && amandaCar.Exists()) amandaCar.Delete();
 
             if (amandaDadBoss != null && amandaDadBoss.Exists()) amandaDadBoss.Delete();

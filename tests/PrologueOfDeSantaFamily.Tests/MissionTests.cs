@@ -63,6 +63,24 @@ namespace PrologueOfDeSantaFamily.Tests
             WaitForIni("AMC=100");
         }
 
+        // Job 16 in the middle of Amanda's rescue: her mother, the boss, goes with everything else.
+        [Fact]
+        public void AbortDuringTheFightWithAmandasMomRemovesEveryPed()
+        {
+            StartAfterStory(60, "JMC=100");
+            AskForAnActivity();
+            Run("car");
+            GoToBlip("Amanda's Threat");
+            Run("exit");
+            WaitFor("Kill the guards");
+            Run("kill 100");
+            GoToBlip("Amanda");
+            Run("kill 30");
+            WaitFor("Kill Amanda's mom");
+            host.Exit();
+            Assert.Equal(new GTA.Entity[] { GTA.Game.Player.Character }, GTA.StandInWorld.Entities.Where(e => e is GTA.Ped));
+        }
+
         [Fact]
         public void AmandasDadRunsFromTheRequestToItsSavedFlag()
         {
