@@ -63,9 +63,12 @@ namespace PrologueOfDeSantaFamily.Tests
             WaitForIni("AMC=100");
         }
 
-        // Job 16 in the middle of Amanda's rescue: her mother, the boss, goes with everything else.
-        [Fact]
-        public void AbortDuringTheFightWithAmandasMomRemovesEveryPed()
+        // A death (job 3) or an abort (job 16) in the middle of Amanda's rescue: her mother, the
+        // boss, goes with everything else.
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void DeathOrAbortDuringTheFightWithAmandasMomRemovesEveryPed(bool abort)
         {
             StartAfterStory(60, "JMC=100");
             AskForAnActivity();
@@ -77,7 +80,8 @@ namespace PrologueOfDeSantaFamily.Tests
             GoToBlip("Amanda");
             Run("kill 30");
             WaitFor("Kill Amanda's mom");
-            host.Exit();
+            if (abort) host.Exit();
+            else Run("die", "tick");
             Assert.Equal(new GTA.Entity[] { GTA.Game.Player.Character }, GTA.StandInWorld.Entities.Where(e => e is GTA.Ped));
         }
 
