@@ -71,11 +71,7 @@ namespace PrologueOfDeSantaFamily.Tests
         public void DeathOrAbortDuringTheFightWithAmandasMomRemovesEveryPed(bool abort)
         {
             StartAfterStory(60, "JMC=100");
-            AskForAnActivity();
-            Run("car");
-            GoToBlip("Amanda's Threat");
-            Run("exit");
-            WaitFor("Kill the guards");
+            AskAndReachTheGuards("Amanda's Threat", false);
             Run("kill 100");
             GoToBlip("Amanda");
             Run("kill 30");
@@ -180,14 +176,7 @@ namespace PrologueOfDeSantaFamily.Tests
         public void DeathAtTheGuardsFailsTheMissionAndItCanBeAskedForAgain(int stat, string done, string blip, bool chase)
         {
             StartAfterStory(stat, done.Split(' '));
-            AskForAnActivity();
-            WaitFor("BLIP name " + blip);
-            Run("car");
-            GoToBlip(blip);
-            Run("wait 1");
-            if (chase) GoToBlip(blip);
-            Run("exit");
-            WaitFor("Kill the guards");
+            AskAndReachTheGuards(blip, chase);
             Run("die");
             WaitFor("Mission Failed. Try again.");
             WaitFor("RESPAWN");
@@ -195,6 +184,13 @@ namespace PrologueOfDeSantaFamily.Tests
             Run("blips");
             Assert.False(Shown("BLIP "));
 
+            AskAndReachTheGuards(blip, chase);
+        }
+
+        // The request, then by car to the mission's blip (followed once more when he drives off),
+        // and on foot to the guards.
+        private void AskAndReachTheGuards(string blip, bool chase)
+        {
             AskForAnActivity();
             WaitFor("BLIP name " + blip);
             Run("car");
