@@ -34,6 +34,9 @@ public partial class PrologueOfDeSantaFamily : Script
             {
                 ShowAmandaMessageSent(GetText("Activity_Accept"));
                 currentActivity = pendingInviteActivity;
+                // As in StartActivityRequest, an accepted invite never carries over demand counts
+                // from an earlier activity.
+                demandsCompletedCount = 0;
                 // For a married player with a configured home, the stage is cleared before the
                 // post-home request starts, so this state machine does not also run the pickup.
                 if (marriedToAmanda && amandaHomeConfigured)

@@ -76,18 +76,21 @@ namespace PrologueOfDeSantaFamily.Tests
             return host.Output.Last(l => l.Contains(AmandaSays));
         }
 
-        [Fact]
-        public void WholeBeachSavesTheStatGainAndThenRefusesForAMinute()
+        // Plays an accepted outing from the pickup at Amanda's house back home, as the player
+        // follows the blips; returns the gain due: 2 plus her demands done, at most 5 (the drive of
+        // a Long Drive is her one demand, and it ends at her house).
+        private int PlayOutingHome(string activity)
         {
-            StartAt("21");
-            RequestUntilAccepted(0);
             Run("car");
             GoToBlip("Amanda House");
-            WaitFor("BLIP name Beach", 5);
-            GoToBlip("Beach");
+            Run("tick");
+            if (activity == "Long Drive") return 3;
+            WaitFor("BLIP name " + activity, 5);
+            GoToBlip(activity);
             Run("exit", "tick");
 
             int done = 0;
+            if (activity == "Cinema") GoToBlip("Cinema Entrance");
             for (string demand = CurrentDemand(); demand != null; demand = CurrentDemand())
             {
                 GoToBlip(demand);
@@ -107,11 +110,19 @@ namespace PrologueOfDeSantaFamily.Tests
                 done++;
                 Run("tick");
             }
-            Assert.InRange(done, 1, 4);
+            if (activity == "Beach") Assert.InRange(done, 1, 4);
 
             Run("car");
             GoToBlip("Home");
-            int gain = Math.Min(5, 2 + done);
+            return Math.Min(5, 2 + done);
+        }
+
+        [Fact]
+        public void WholeBeachSavesTheStatGainAndThenRefusesForAMinute()
+        {
+            StartAt("21");
+            RequestUntilAccepted(0);
+            int gain = PlayOutingHome("Beach");
             WaitFor("Trust +" + gain, 10);
             Assert.True(Shown("TICKER Amanda went home."));
             Assert.Equal((10 + gain).ToString(), IniValue("TT"));
@@ -160,20 +171,23 @@ namespace PrologueOfDeSantaFamily.Tests
         }
 
         [Fact]
-        public void RandomInviteAcceptedWithYLeadsToThePickup()
+        public void RandomInviteAcceptedWithYGainsForItsOwnOutingOnly()
         {
-            StartAfterStory(10);
+            StartAt("21");
+            // A menu outing first: its drive must not count toward the invited outing's gain.
+            RequestUntilAccepted(1);
+            WaitFor("Trust +" + PlayOutingHome("Long Drive"), 200);
+            // Back to where Michael started, so the invited outing's pickup is a drive again.
+            Run("goto -813.6 179.5 72.2");
+            ClearOutput();
+
             string invite = WaitForInvite();
             string activity = new[] { "Beach", "Long Drive", "Cinema" }.Single(a => invite.Contains(a));
             Run("key Y");
             Assert.True(Shown("TICKER ~b~Michael:~w~"));
-            Assert.True(Shown("BLIP name Amanda House"));
-
-            Run("car");
-            GoToBlip("Amanda House");
-            Run("tick");
-            Assert.True(host.Output.Any(l => l.EndsWith("BLIP name Amanda")), "Amanda did not come out");
-            WaitFor(activity == "Long Drive" ? "SUBTITLE Long Drive time remaining" : "BLIP name " + activity, 5);
+            int gain = PlayOutingHome(activity);
+            WaitFor("Trust +" + gain, 200);
+            Assert.Equal((13 + gain).ToString(), IniValue("TT"));
         }
 
         [Fact]
