@@ -13,8 +13,10 @@ public partial class PrologueOfDeSantaFamily : Script
         {
             if (amanda != null && amanda.Exists()) amanda.Delete();
             if (spawnedCar != null && spawnedCar.Exists()) spawnedCar.Delete();
+            if (homeBlip != null) { try { homeBlip.Delete(); } catch { } homeBlip = null; }
             // Resetting these flags and restoring the blip lets the prologue be started again at
-            // the help blip, where ProcessIntroMission makes the car and Amanda again.
+            // the help blip, where ProcessIntroMission makes the car, Amanda and the home blip
+            // again.
             amanda = null; spawnedCar = null; missionStarted = false; amandaFollowing = false; inCarWithAmanda = false; spawnedOnLoad = false;
             CreateMissionBlip();
             GTA.UI.Notification.PostTicker(GetText("Msg_MissionFailedDied"), false, false);

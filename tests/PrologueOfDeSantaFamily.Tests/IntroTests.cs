@@ -49,6 +49,7 @@ namespace PrologueOfDeSantaFamily.Tests
             PlayUntilAmandaJoins();
             Run("die");
             WaitFor("Mission Failed. Try again.");
+            Assert.True(Shown("BLIP - Amanda House"), "the house blip outlived Amanda");
             WaitFor("RESPAWN");
             ClearOutput();
             GotoBlip("Someone Needs Help");
