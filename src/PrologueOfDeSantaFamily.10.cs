@@ -132,10 +132,10 @@ public partial class PrologueOfDeSantaFamily : Script
         // frame.
         nextInviteCheck = Game.GameTime + 10000;
 
-        if (new Random().Next(0, 100) < 5)
+        if (rng.Next(0, 100) < 5)
         {
             string[] possible = { "Beach", "Long Drive", "Cinema" };
-            pendingInviteActivity = possible[new Random().Next(possible.Length)];
+            pendingInviteActivity = possible[rng.Next(possible.Length)];
 
             string msgTemplate = GetRandomText("Random_Invites");
             string msg = msgTemplate.Replace("{ACT}", pendingInviteActivity);
@@ -157,16 +157,16 @@ public partial class PrologueOfDeSantaFamily : Script
         nextInviteCheck = Game.GameTime + 30000;
         // Checked every 30 seconds with a 2% chance, so invites after moving in are rarer than
         // before.
-        if (!(new Random().Next(0, 100) < 2)) return;
+        if (!(rng.Next(0, 100) < 2)) return;
 
         int slot = GetAmandaRoutineSlot();
         bool amandaNear = IsAmandaNearOrVisible();
-        bool roomActivity = new Random().Next(0, 100) < 35;
+        bool roomActivity = rng.Next(0, 100) < 35;
         // Routine slot 0 allows only the room hangout; outdoor outings are dropped for that roll.
         if (slot == 0 && !roomActivity) return;
 
         string[] possible = { "Beach", "Long Drive", "Cinema" };
-        pendingInviteActivity = roomActivity ? "Room Hangout" : possible[new Random().Next(possible.Length)];
+        pendingInviteActivity = roomActivity ? "Room Hangout" : possible[rng.Next(possible.Length)];
         // Nearby she asks with a ticker; otherwise the question arrives as a phone message with
         // the SMS sound.
         if (amandaNear)

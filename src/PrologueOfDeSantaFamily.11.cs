@@ -147,7 +147,7 @@ public partial class PrologueOfDeSantaFamily : Script
                             // Base 40% plus a tenth of the stat sum. For example, 60/60/60 gives
                             // 40 + 18 = 58%, and 100/100/100 gives at most 70%.
                             int acceptChance = 40 + ((statTrust + statFun + statLove) / 10);
-                            if (new Random().Next(0, 100) < acceptChance)
+                            if (rng.Next(0, 100) < acceptChance)
                             {
                                 string accMsg = GetRandomText("Room_Accept");
                                 ShowAmandaMessageReceived(accMsg);
@@ -180,7 +180,7 @@ public partial class PrologueOfDeSantaFamily : Script
 
                                 string rejectMsg = "Busy.";
                                 if (eligiblePool.Count > 0)
-                                    rejectMsg = eligiblePool[new Random().Next(eligiblePool.Count)];
+                                    rejectMsg = eligiblePool[rng.Next(eligiblePool.Count)];
 
                                 ShowAmandaMessageReceived(rejectMsg);
                                 Audio.PlaySoundFrontendAndForget("SMS_RECEIVED_OS", "CELL_PHONE_OS_MC_MICHAEL_SOUNDSET");

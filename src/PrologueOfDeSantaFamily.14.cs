@@ -192,6 +192,7 @@ public partial class PrologueOfDeSantaFamily : Script
                     // The walk clipset and the damage are applied after revival so she moves hurt
                     // until the hospital resets them.
                     Function.Call(Hash.REQUEST_ANIM_SET, "move_m@drunk@verydrunk");
+                    int guard = 0; while (!Function.Call<bool>(Hash.HAS_ANIM_SET_LOADED, "move_m@drunk@verydrunk") && guard < 30) { Wait(50); guard++; }
                     Function.Call(Hash.SET_PED_MOVEMENT_CLIPSET, amanda.Handle, "move_m@drunk@verydrunk", 1f);
                     Function.Call(Hash.APPLY_PED_DAMAGE_PACK, amanda.Handle, "BigHitByVehicle", 0f, 1f);
                     Function.Call(Hash.APPLY_PED_BLOOD, amanda.Handle, 3, 0f, 0f, 0f, "wound_sheet");
@@ -321,36 +322,33 @@ public partial class PrologueOfDeSantaFamily : Script
                     Wait(1000);
                     Function.Call(Hash.CLEAR_PED_TASKS, amanda.Handle);
                     Function.Call(Hash.TASK_FOLLOW_NAV_MESH_TO_COORD, amanda.Handle, amandaFinalWalkPos.X, amandaFinalWalkPos.Y, amandaFinalWalkPos.Z, 1.0f, -1, 0f, 0, 0f);
-                    // This state is entered only if she exists; otherwise state 11 repeats and the
-                    // two tickers post again every frame while the player is in range.
-                    amandaMissionState = 12;
                 }
+                // State 12 follows even if she no longer exists, so the two tickers post once.
+                amandaMissionState = 12;
             }
         }
         else if (amandaMissionState == 12)
         {
-            if (amanda != null && amanda.Exists())
+            // Without her ped there is no walk to wait for, so the mission completes at once.
+            if (amanda == null || !amanda.Exists() || amanda.Position.DistanceTo(amandaFinalWalkPos) < 2.5f)
             {
-                if (amanda.Position.DistanceTo(amandaFinalWalkPos) < 2.5f)
-                {
-                    // Completion is saved before the remaining mission entities are deleted.
-                    // Guards are removed here as well as cleared from the list.
-                    amanda.Delete();
-                    amanda = null;
-                    amandaMissionCompleted = true;
-                    SaveINI();
-                    amandaMissionState = 0; // Return to None state
+                // Completion is saved before the remaining mission entities are deleted.
+                // Guards are removed here as well as cleared from the list.
+                if (amanda != null && amanda.Exists()) amanda.Delete();
+                amanda = null;
+                amandaMissionCompleted = true;
+                SaveINI();
+                amandaMissionState = 0; // Return to None state
 
-                    // Cleanup mission trace
-                    if (activityBlip != null) { activityBlip.Delete(); activityBlip = null; }
-                    if (amandaCar != null && amandaCar.Exists()) { amandaCar.Delete(); amandaCar = null; }
-                    if (beverly != null && beverly.Exists()) { beverly.Delete(); beverly = null; }
-                    foreach (Ped g in amandaGuards)
-                    {
-                        if (g != null && g.Exists()) g.Delete();
-                    }
-                    amandaGuards.Clear();
+                // Cleanup mission trace
+                if (activityBlip != null) { activityBlip.Delete(); activityBlip = null; }
+                if (amandaCar != null && amandaCar.Exists()) { amandaCar.Delete(); amandaCar = null; }
+                if (beverly != null && beverly.Exists()) { beverly.Delete(); beverly = null; }
+                foreach (Ped g in amandaGuards)
+                {
+                    if (g != null && g.Exists()) g.Delete();
                 }
+                amandaGuards.Clear();
             }
         }
     }
@@ -361,11 +359,11 @@ public partial class PrologueOfDeSantaFamily : Script
         guardModel.Request(500);
         if (guardModel.IsLoaded)
         {
-            // Guards and the player group are set to relationship 5 toward each other in both
+            // Guards and the player's group are set to relationship 5 toward each other in both
             // directions, so the hostility holds whichever side is checked.
             RelationshipGroup relGroup = World.AddRelationshipGroup("AMANDA_GUARDS");
-            Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 5, relGroup.Hash, Function.Call<int>(Hash.GET_PLAYER_GROUP, Game.Player));
-            Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 5, Function.Call<int>(Hash.GET_PLAYER_GROUP, Game.Player), relGroup.Hash);
+            Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 5, relGroup.Hash, Game.Player.Character.RelationshipGroup.Hash);
+            Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 5, Game.Player.Character.RelationshipGroup.Hash, relGroup.Hash);
 
             Vector3[] spawnPoints = new Vector3[] { amandaGuard1, amandaGuard2 };
 
@@ -496,8 +494,8 @@ public partial class PrologueOfDeSantaFamily : Script
                 beverly.Weapons.Give(WeaponHash.CombatMG, 999, true, true);
                 RelationshipGroup relGroup = World.AddRelationshipGroup("BOSS_BEVERLY");
                 beverly.RelationshipGroup = relGroup;
-                Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 5, relGroup.Hash, Function.Call<int>(Hash.GET_PLAYER_GROUP, Game.Player));
-                Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 5, Function.Call<int>(Hash.GET_PLAYER_GROUP, Game.Player), relGroup.Hash);
+                Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 5, relGroup.Hash, Game.Player.Character.RelationshipGroup.Hash);
+                Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 5, Game.Player.Character.RelationshipGroup.Hash, relGroup.Hash);
                 beverly.Task.Combat(Game.Player.Character, TaskCombatFlags.None, TaskThreatResponseFlags.CanFightArmedPedsWhenNotArmed);
             }
         }

@@ -93,8 +93,8 @@ public partial class PrologueOfDeSantaFamily : Script
                 amandaDadBoss.RelationshipGroup = dadGroup;
                 // A relationship is set one way only, so both directions are set to make the boss
                 // and the player's group hostile to each other.
-                Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 5, dadGroup.Hash, Function.Call<int>(Hash.GET_PLAYER_GROUP, Game.Player));
-                Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 5, Function.Call<int>(Hash.GET_PLAYER_GROUP, Game.Player), dadGroup.Hash);
+                Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 5, dadGroup.Hash, Game.Player.Character.RelationshipGroup.Hash);
+                Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 5, Game.Player.Character.RelationshipGroup.Hash, dadGroup.Hash);
             }
         }
     }
@@ -236,7 +236,8 @@ public partial class PrologueOfDeSantaFamily : Script
                 {
                     Screen.ShowSubtitle(GetText("Sub_MichaelDead"), 5000);
                     if (activityBlip != null) activityBlip.Delete();
-                    
+                    // Holds the script so the line is seen before the next subtitle replaces it.
+                    Script.Wait(2000);
                     Screen.ShowSubtitle(GetText("Sub_GoToAmanda"), 10000);
                     activityBlip = World.CreateBlip(amandaRescueBlipPosMichael);
                     activityBlip.Color = BlipColor.Pink;
@@ -262,7 +263,9 @@ public partial class PrologueOfDeSantaFamily : Script
                 {
                     SpawnMichaelAmandaRagdoll();
                     if (activityBlip != null) activityBlip.Delete();
-                    activityBlip = amanda.AddBlip();
+                    // Falls back to a blip at her spot when her ped could not be spawned.
+                    if (amanda != null && amanda.Exists()) activityBlip = amanda.AddBlip();
+                    else activityBlip = World.CreateBlip(amandaRescuePosMichael);
                     activityBlip.Color = BlipColor.Pink;
                     activityBlip.Name = "Amanda";
                 }
@@ -279,9 +282,10 @@ public partial class PrologueOfDeSantaFamily : Script
                         amanda.CancelRagdoll();
                         amanda.Resurrect();
                         amanda.Health = 200;
-                        // The clipset is requested before it is applied, so she walks with an
-                        // injured gait.
+                        // The clipset is requested and waited for before it is applied, so she
+                        // walks with an injured gait.
                         Function.Call(Hash.REQUEST_ANIM_SET, "move_m@drunk@verydrunk");
+                        int guard = 0; while (!Function.Call<bool>(Hash.HAS_ANIM_SET_LOADED, "move_m@drunk@verydrunk") && guard < 30) { Script.Wait(50); guard++; }
                         Function.Call(Hash.SET_PED_MOVEMENT_CLIPSET, amanda.Handle, "move_m@drunk@verydrunk", 1f);
                         Function.Call(Hash.APPLY_PED_DAMAGE_PACK, amanda.Handle, "BigHitByVehicle", 0f, 1f);
                         Function.Call(Hash.APPLY_PED_BLOOD, amanda.Handle, 3, 0f, 0f, 0f, "wound_sheet");
@@ -323,7 +327,7 @@ public partial class PrologueOfDeSantaFamily : Script
             }
 
             // The state moves on only when she sits in the player's own vehicle.
-            if (p.IsInVehicle() && amanda.IsInVehicle() && amanda.CurrentVehicle == p.CurrentVehicle)
+            if (p.IsInVehicle() && amanda != null && amanda.Exists() && amanda.IsInVehicle() && amanda.CurrentVehicle == p.CurrentVehicle)
             {
                 Screen.ShowSubtitle(GetText("Sub_BringHospital"), 5000);
                 if (activityBlip != null) activityBlip.Delete();
@@ -407,28 +411,27 @@ public partial class PrologueOfDeSantaFamily : Script
                     // does not compete with the walk. 1.0 is the walking speed.
                     Function.Call(Hash.CLEAR_PED_TASKS, amanda.Handle);
                     Function.Call(Hash.TASK_FOLLOW_NAV_MESH_TO_COORD, amanda.Handle, amandaFinalWalkPos.X, amandaFinalWalkPos.Y, amandaFinalWalkPos.Z, 1.0f, -1, 0f, 0, 0f);
-                    michaelMissionState = 12;
                 }
+                // State 12 follows even if she no longer exists, so the drop-off runs once.
+                michaelMissionState = 12;
             }
         }
         else if (michaelMissionState == 12)
         {
-            if (amanda != null && amanda.Exists())
+            // Without her ped there is no walk to wait for, so the mission completes at once.
+            if (amanda == null || !amanda.Exists() || amanda.Position.DistanceTo(amandaFinalWalkPos) < 2.5f)
             {
-                if (amanda.Position.DistanceTo(amandaFinalWalkPos) < 2.5f)
-                {
-                    amanda.Delete();
-                    amanda = null;
-                    // The completed flag is set before SaveINI is called. Resetting the state to 0
-                    // makes later calls return at once.
-                    michaelMissionCompleted = true;
-                    SaveINI();
-                    michaelMissionState = 0;
-                    
-                    if (activityBlip != null) activityBlip.Delete();
-                    if (amandaDadBoss != null) amandaDadBoss.Delete();
-                    if (michaelCar != null) michaelCar.Delete();
-                }
+                if (amanda != null && amanda.Exists()) amanda.Delete();
+                amanda = null;
+                // The completed flag is set before SaveINI is called. Resetting the state to 0
+                // makes later calls return at once.
+                michaelMissionCompleted = true;
+                SaveINI();
+                michaelMissionState = 0;
+                
+                if (activityBlip != null) activityBlip.Delete();
+                if (amandaDadBoss != null) amandaDadBoss.Delete();
+                if (michaelCar != null) michaelCar.Delete();
             }
         }
     }
@@ -442,8 +445,8 @@ public partial class PrologueOfDeSantaFamily : Script
             RelationshipGroup gg = World.AddRelationshipGroup("MICHAEL_GROUND_GUARDS");
             // Set in both directions as for the boss. The third call gives the guards' own group
             // relationship 0 with itself.
-            Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 5, gg.Hash, Function.Call<int>(Hash.GET_PLAYER_GROUP, Game.Player));
-            Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 5, Function.Call<int>(Hash.GET_PLAYER_GROUP, Game.Player), gg.Hash);
+            Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 5, gg.Hash, Game.Player.Character.RelationshipGroup.Hash);
+            Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 5, Game.Player.Character.RelationshipGroup.Hash, gg.Hash);
             Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 0, gg.Hash, gg.Hash); 
 
             Random wrand = new Random();

@@ -160,10 +160,9 @@ public partial class PrologueOfDeSantaFamily : GTA.Script
             case "RoomMenu_MusicDesc": return PickAll(language, "Play music together.", "Sath music bajao.", "Naal music bajao.", "Suonate musica insieme.", "Igrayte muzyku vmeste.", "Toquem musica juntos.", "Serndhu music pannunga.", "Toquen musica juntos.", "Grajcie muzyke razem.", "Ba ham musighi bezanid.", "Ezfo musiqa sawa.", "Yiqi zou yinyue.", "Jouez de la musique ensemble.", "Sobat sangeet vaja.", "Bermain musik bersama.", "Issho ni ongaku wo hiku.", "Eksathe sangeet bajao.");
         }
 
-        // This prefix check runs after the switch, so any english value set above for a key
-        // starting with Marriage_, Sub_Marriage or Msg_Marriage is discarded. Such keys take their
-        // text only from GetMarriageBuiltInText.
-        if (key.StartsWith("Marriage_") || key.StartsWith("Sub_Marriage") || key.StartsWith("Msg_Marriage")) return GetMarriageBuiltInText(key, language);
+        // A key starting with Marriage_, Sub_Marriage or Msg_Marriage that the switch above left
+        // without an english value takes its text from GetMarriageBuiltInText.
+        if (english == key && (key.StartsWith("Marriage_") || key.StartsWith("Sub_Marriage") || key.StartsWith("Msg_Marriage"))) return GetMarriageBuiltInText(key, language);
         // English returns the line as is. Every other language goes through AutoTranslateText,
         // which is given both the key and the English line.
         return language == Language.English ? english : AutoTranslateText(key, english, language);
@@ -194,7 +193,8 @@ public partial class PrologueOfDeSantaFamily : GTA.Script
         }
 
         // The prefix branches below overwrite whatever the switch set. That applies to any key
-        // listed in the switch that also starts with one of these prefixes.
+        // listed in the switch that also starts with one of these prefixes, except the final
+        // ceremony line, which no ceremony set holds.
         if (key.StartsWith("Marriage_NightReject_"))
         {
             // Only the suffixes _1 and _2 choose the first two lines. Every other ending,
@@ -302,7 +302,7 @@ public partial class PrologueOfDeSantaFamily : GTA.Script
                     "Michael: Never."
                 });
         }
-        else if (key.StartsWith("Marriage_Ceremony_"))
+        else if (key.StartsWith("Marriage_Ceremony_") && key != "Marriage_Ceremony_Final")
         {
             // The ceremony lines are matched by substring in GetMarriageCeremonyText instead of by
             // set and index like the other dialogue.
@@ -386,7 +386,7 @@ public partial class PrologueOfDeSantaFamily : GTA.Script
     }
 
     /// <summary>
-    /// The key is split on underscores. The set number is read from the fourth segment from the
+    /// The key is split on underscores. The set number is read from the third segment from the
     /// end, the speaker from the second from the end, and the line number from the last segment.
     /// </summary>
     private string GetMarriageSetText(string key, string[] set1, string[] set2, string[] set3)
@@ -395,7 +395,7 @@ public partial class PrologueOfDeSantaFamily : GTA.Script
         int setNumber = 1;
         // int.TryParse writes 0 when parsing fails, which overrides the initial 1. A setNumber of
         // 0, or any value other than 2 or 3, selects set1.
-        int.TryParse(parts.Length > 3 ? parts[parts.Length - 4] : "1", out setNumber);
+        int.TryParse(parts.Length > 3 ? parts[parts.Length - 3] : "1", out setNumber);
         string speaker = parts.Length > 2 ? parts[parts.Length - 2] : "";
         int seq = 1;
         // A last segment that is not a number leaves seq at 0.

@@ -178,9 +178,9 @@ public partial class PrologueOfDeSantaFamily : Script
         if (options.Count > 0)
         {
             // Pools all matching lines and picks one uniformly, so a key with more variants in the
-            // pool is chosen proportionally more often. A new Random is built on every call; calls
-            // made close together can share a clock seed and return the same index.
-            return options[new Random().Next(options.Count)];
+            // pool is chosen proportionally more often. The script's one generator is used, since
+            // new ones made close together share a clock seed and return the same index.
+            return options[rng.Next(options.Count)];
         }
         // With no entries under any of the consulted keys, the key itself is returned, so a
         // missing phrase shows up on screen as its raw key name rather than failing.

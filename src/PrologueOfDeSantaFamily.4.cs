@@ -73,6 +73,8 @@ public partial class PrologueOfDeSantaFamily : Script
             // expecting them to make a selection.
             if (player.IsInVehicle())
             {
+                // A car sat in before is released, so only the one sat in now stays persistent.
+                if (marriageCar != null && marriageCar.Exists() && marriageCar != player.CurrentVehicle) marriageCar.IsPersistent = false;
                 marriageCar = player.CurrentVehicle;
 
                 if (marriageCar != null && marriageCar.Exists())

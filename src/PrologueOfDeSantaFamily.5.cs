@@ -464,9 +464,9 @@ public partial class PrologueOfDeSantaFamily : Script
     {
         float dx = to.X - from.X;
         float dy = to.Y - from.Y;
-        // The arguments are Atan2(dx, dy), not (dy, dx), so 0 degrees points along +Y and angles
-        // grow toward +X. For example, dx=1 and dy=0 gives 90.
-        return (float)(Math.Atan2(dx, dy) * 180.0 / Math.PI);
+        // The arguments are Atan2(-dx, dy), not (dy, dx), so 0 degrees points along +Y and angles
+        // grow toward -X, as a ped's heading does. For example, dx=-1 and dy=0 gives 90.
+        return (float)(Math.Atan2(-dx, dy) * 180.0 / Math.PI);
     }
 
     #endregion

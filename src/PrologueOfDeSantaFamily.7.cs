@@ -309,6 +309,7 @@ public partial class PrologueOfDeSantaFamily : Script
                     Function.Call(Hash.CLEAR_PED_BLOOD_DAMAGE, amanda);
                     // The drunk walk clipset stays on Amanda until it is reset at the hospital.
                     Function.Call(Hash.REQUEST_ANIM_SET, "move_m@drunk@verydrunk");
+                    int guard = 0; while (!Function.Call<bool>(Hash.HAS_ANIM_SET_LOADED, "move_m@drunk@verydrunk") && guard < 30) { Script.Wait(50); guard++; }
                     Function.Call(Hash.SET_PED_MOVEMENT_CLIPSET, amanda, "move_m@drunk@verydrunk", 1.0f);
 
                     MakeAmandaCloseCompanion(true);
@@ -367,7 +368,7 @@ public partial class PrologueOfDeSantaFamily : Script
 
             // The state advances as soon as both share a vehicle, whether or not all seven lines
             // were posted. State 12 posts no further lines.
-            if (player.IsInVehicle() && amanda.IsInVehicle() && amanda.CurrentVehicle == player.CurrentVehicle)
+            if (player.IsInVehicle() && amanda != null && amanda.Exists() && amanda.IsInVehicle() && amanda.CurrentVehicle == player.CurrentVehicle)
             {
                 Screen.ShowSubtitle(GetText("Sub_BringHospital"), 5000);
                 if (RickBlip != null) RickBlip.Delete();
@@ -457,29 +458,26 @@ public partial class PrologueOfDeSantaFamily : Script
                     // it.
                     Function.Call(Hash.CLEAR_PED_TASKS, amanda);
                     Function.Call(Hash.TASK_FOLLOW_NAV_MESH_TO_COORD, amanda, amandaFinalWalkPos.X, amandaFinalWalkPos.Y, amandaFinalWalkPos.Z, 1.0f, -1, 0.0f, 0, 0.0f);
-                    
-                    RickMissionState = 15;
                 }
+                // State 15 follows even if she no longer exists, so the speech runs once.
+                RickMissionState = 15;
             }
         }
         else if (RickMissionState == 15)
         {
-            // Amanda walks a little forward and is deleted
-            if (amanda != null && amanda.Exists())
+            // Amanda walks a little forward and is deleted. Amanda counts as arrived within 2.5 m
+            // of the final walk point, or at once when her ped no longer exists.
+            if (amanda == null || !amanda.Exists() || amanda.Position.DistanceTo(amandaFinalWalkPos) < 2.5f)
             {
-                // Amanda counts as arrived within 2.5 m of the final walk point.
-                if (amanda.Position.DistanceTo(amandaFinalWalkPos) < 2.5f)
-                {
-                    // Delete after reaching position
-                    amanda.Delete();
-                    amanda = null;
-                    // Saved as completed first. From then on the method returns at its first line.
-                    RickMissionCompleted = true;
-                    SaveINI();
-                    RickMissionState = 0;
+                // Delete after reaching position
+                if (amanda != null && amanda.Exists()) amanda.Delete();
+                amanda = null;
+                // Saved as completed first. From then on the method returns at its first line.
+                RickMissionCompleted = true;
+                SaveINI();
+                RickMissionState = 0;
 
-                    if (RickBlip != null) RickBlip.Delete();
-                }
+                if (RickBlip != null) RickBlip.Delete();
             }
         }
     }
@@ -492,8 +490,8 @@ public partial class PrologueOfDeSantaFamily : Script
         {
             RelationshipGroup rg = World.AddRelationshipGroup("Rick_GUARDS");
             // Set in both directions, between the guard group and the player's group.
-            Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 5, rg.Hash, Function.Call<int>(Hash.GET_PLAYER_GROUP, Game.Player));
-            Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 5, Function.Call<int>(Hash.GET_PLAYER_GROUP, Game.Player), rg.Hash);
+            Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 5, rg.Hash, Game.Player.Character.RelationshipGroup.Hash);
+            Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 5, Game.Player.Character.RelationshipGroup.Hash, rg.Hash);
 
             foreach (Vector3 pos in guardPositions)
             {
@@ -605,8 +603,8 @@ public partial class PrologueOfDeSantaFamily : Script
             Rick.Weapons.Give(WeaponHash.Bat, 1, true, true);
             RelationshipGroup bossRg = World.AddRelationshipGroup("BOSS_Rick");
             Rick.RelationshipGroup = bossRg;
-            Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 5, bossRg.Hash, Function.Call<int>(Hash.GET_PLAYER_GROUP, Game.Player));
-            Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 5, Function.Call<int>(Hash.GET_PLAYER_GROUP, Game.Player), bossRg.Hash);
+            Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 5, bossRg.Hash, Game.Player.Character.RelationshipGroup.Hash);
+            Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 5, Game.Player.Character.RelationshipGroup.Hash, bossRg.Hash);
             Rick.Task.Combat(Game.Player.Character, TaskCombatFlags.Default, TaskThreatResponseFlags.RespondToThreats);
         }
     }

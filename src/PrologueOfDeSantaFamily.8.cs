@@ -242,10 +242,11 @@ public partial class PrologueOfDeSantaFamily : Script
         }
         else if (sneakStage == SneakStage.RoomHangoutMenu)
         {
-            // The menu is reopened whenever it is closed or missing, so this stage cannot be left
-            // through the menu alone. Only an action changes the stage.
+            // The menu is reopened whenever it is closed or missing and no other menu, such as the
+            // setup menu, is open, so this stage cannot be left through the menu alone. Only an
+            // action changes the stage.
             KeepRoomHangoutControlLocked();
-            if (roomHangoutMenu == null || !roomHangoutMenu.Visible)
+            if ((roomHangoutMenu == null || !roomHangoutMenu.Visible) && !_menuPool.IsAnyMenuOpen())
             {
                 OpenRoomHangoutMenu();
             }

@@ -21,6 +21,8 @@ namespace NativeUI
             return child;
         }
 
+        public bool IsAnyMenuOpen() => menus.Exists(m => m.Visible);
+
         public void CloseAllMenus()
         {
             foreach (UIMenu menu in menus) menu.Visible = false;

@@ -41,6 +41,7 @@ namespace GTA.Native
         GET_PED_STEALTH_MOVEMENT = 0x1A,
         GET_PLAYER_GROUP = 0x1B,
         HAS_ANIM_DICT_LOADED = 0x1C,
+        HAS_ANIM_SET_LOADED = 0x4F,
         HAS_ENTITY_BEEN_DAMAGED_BY_ENTITY = 0x1D,
         IS_DISABLED_CONTROL_JUST_PRESSED = 0x1E,
         IS_ENTITY_ON_SCREEN = 0x1F,
@@ -206,6 +207,7 @@ namespace GTA.Native
                 case Hash.IS_PLAYER_BEING_ARRESTED:
                     return StandInWorld.BeingArrested;
                 case Hash.HAS_ANIM_DICT_LOADED:
+                case Hash.HAS_ANIM_SET_LOADED:
                     return true;
                 case Hash.IS_DISABLED_CONTROL_JUST_PRESSED:
                     return StandInWorld.ControlsPressed.Contains((Control)Int(a, 1));

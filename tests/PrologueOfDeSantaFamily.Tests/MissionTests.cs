@@ -37,8 +37,11 @@ namespace PrologueOfDeSantaFamily.Tests
             WaitForIni("JMC=100");
         }
 
-        [Fact]
-        public void AmandaRescueRunsFromTheRequestToItsSavedFlag()
+        // Her ped may be gone by the time they reach her house: the mission still ends, and once.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void AmandaRescueRunsFromTheRequestToItsSavedFlag(bool amandaGoneBeforeHome)
         {
             StartAfterStory(60, "JMC=100");
             AskForAnActivity();
@@ -58,9 +61,10 @@ namespace PrologueOfDeSantaFamily.Tests
             GoToBlip("Amanda");
             WaitFor("Amanda: Michael... you came for me.");
             Run("car");
-            DriveAmandaToHospitalAndHome();
+            DriveAmandaToHospitalAndHome(amandaGoneBeforeHome);
             WaitFor("Amanda: You saved me again, Michael. Thank you.");
             WaitForIni("AMC=100");
+            Assert.Single(host.Output, l => l.Contains("Amanda: You saved me again"));
         }
 
         // A death (job 3) or an abort (job 16) in the middle of Amanda's rescue: her mother, the
@@ -207,8 +211,9 @@ namespace PrologueOfDeSantaFamily.Tests
             Run("key H", "control FrontendAccept", "control FrontendAccept", "control FrontendCancel", "control FrontendCancel");
         }
 
-        // Amanda is in the player's car: hospital, bill, then her house.
-        private void DriveAmandaToHospitalAndHome()
+        // Amanda is in the player's car: hospital, bill, then her house (her ped removed on the way
+        // there when asked).
+        private void DriveAmandaToHospitalAndHome(bool amandaGone = false)
         {
             WaitFor("Take Amanda to the hospital");
             GoToBlip("Hospital");
@@ -218,6 +223,7 @@ namespace PrologueOfDeSantaFamily.Tests
             WaitFor("You paid the hospital bill: $100");
             WaitFor("Take Amanda home");
             Run("car");
+            if (amandaGone) GTA.StandInWorld.Entities.OfType<GTA.Ped>().Single(p => p.ToString().EndsWith("ig_amandatownley")).Delete();
             GoToBlip("Amanda House");
         }
 
