@@ -4,10 +4,11 @@ using GTA;
 public partial class PrologueOfDeSantaFamily : Script
 {
     /// <summary>
-    /// Fills textDb and listDb with the English text the Standard jobs show. The ten positional
+    /// Fills textDb and listDb with the English text the Standard edition shows. The ten positional
     /// languages get the English line as well, since no translation exists for them, and
-    /// AddTextEntry/AddListEntry fill the six optional ones from it (the groups .18.cs translates
-    /// take their lines from there), so every language has a value and falls back to English.
+    /// AddTextEntry/AddListEntry fill the six optional ones from it (the groups AutoTranslateList
+    /// translates take their lines from there), so every language has a value and falls back to
+    /// English.
     /// </summary>
     private void InitTranslations()
     {
