@@ -58,23 +58,23 @@ public partial class PrologueOfDeSantaFamily : Script
         catch { }
     }
 
-    private void SpawnMichaelForMission()
+    private void SpawnAmandaDadAndCar()
     {
         // Clean up previous if somehow exists
         if (amandaDadBoss != null && amandaDadBoss.Exists()) amandaDadBoss.Delete();
         if (michaelCar != null && michaelCar.Exists()) michaelCar.Delete();
 
-        Model ddModel = new Model("a_m_y_hippy_01");
-        Model mModel = new Model(-227741703);
-        ddModel.Request(500);
-        mModel.Request(500);
+        Model dadModel = new Model("a_m_y_hippy_01");
+        Model carModel = new Model(-227741703);
+        dadModel.Request(500);
+        carModel.Request(500);
 
         // If either model fails to load within its 500 ms request, nothing spawns, and state 1
         // keeps waiting because it needs an existing boss.
-        if (ddModel.IsLoaded && mModel.IsLoaded)
+        if (dadModel.IsLoaded && carModel.IsLoaded)
         {
-            michaelCar = World.CreateVehicle(mModel, RickCarPos, 0f);
-            amandaDadBoss = World.CreatePed(ddModel, RickSpawnPos, 0f);
+            michaelCar = World.CreateVehicle(carModel, RickCarPos, 0f);
+            amandaDadBoss = World.CreatePed(dadModel, RickSpawnPos, 0f);
             if (amandaDadBoss != null && michaelCar != null)
             {
                 amandaDadBoss.Task.WarpIntoVehicle(michaelCar, VehicleSeat.Driver);
@@ -138,10 +138,10 @@ public partial class PrologueOfDeSantaFamily : Script
                 // Stage stays below 5, the length of the array.
                 if (Game.GameTime > michaelDialogueTimer && michaelDialogueStage < 5)
                 {
-                    string[] dads = new string[] {
+                    string[] chaseLines = new string[] {
                         GetText("Michael_Chase_1"), GetText("Michael_Chase_2"), GetText("Michael_Chase_3"), GetText("Michael_Chase_4"), GetText("Michael_Chase_5")
                     };
-                    Notification.PostTicker(dads[michaelDialogueStage], false, false);
+                    Notification.PostTicker(chaseLines[michaelDialogueStage], false, false);
                     michaelDialogueStage++;
                     michaelDialogueTimer = Game.GameTime + 4000;
                 }
@@ -285,7 +285,7 @@ public partial class PrologueOfDeSantaFamily : Script
                         // The clipset is requested and waited for before it is applied, so she
                         // walks with an injured gait.
                         Function.Call(Hash.REQUEST_ANIM_SET, "move_m@drunk@verydrunk");
-                        int guard = 0; while (!Function.Call<bool>(Hash.HAS_ANIM_SET_LOADED, "move_m@drunk@verydrunk") && guard < 30) { Script.Wait(50); guard++; }
+                        int attempts = 0; while (!Function.Call<bool>(Hash.HAS_ANIM_SET_LOADED, "move_m@drunk@verydrunk") && attempts < 30) { Script.Wait(50); attempts++; }
                         Function.Call(Hash.SET_PED_MOVEMENT_CLIPSET, amanda.Handle, "move_m@drunk@verydrunk", 1f);
                         Function.Call(Hash.APPLY_PED_DAMAGE_PACK, amanda.Handle, "BigHitByVehicle", 0f, 1f);
                         Function.Call(Hash.APPLY_PED_BLOOD, amanda.Handle, 3, 0f, 0f, 0f, "wound_sheet");
@@ -438,31 +438,31 @@ public partial class PrologueOfDeSantaFamily : Script
 
     private void SpawnMichaelGroundGuards()
     {
-        Model gModel = new Model("s_m_m_security_01");
-        gModel.Request(500);
-        if (gModel.IsLoaded)
+        Model guardModel = new Model("s_m_m_security_01");
+        guardModel.Request(500);
+        if (guardModel.IsLoaded)
         {
-            RelationshipGroup gg = World.AddRelationshipGroup("MICHAEL_GROUND_GUARDS");
+            RelationshipGroup guardGroup = World.AddRelationshipGroup("MICHAEL_GROUND_GUARDS");
             // Set in both directions as for the boss. The third call gives the guards' own group
             // relationship 0 with itself.
-            Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 5, gg.Hash, Game.Player.Character.RelationshipGroup.Hash);
-            Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 5, Game.Player.Character.RelationshipGroup.Hash, gg.Hash);
-            Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 0, gg.Hash, gg.Hash); 
+            Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 5, guardGroup.Hash, Game.Player.Character.RelationshipGroup.Hash);
+            Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 5, Game.Player.Character.RelationshipGroup.Hash, guardGroup.Hash);
+            Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 0, guardGroup.Hash, guardGroup.Hash); 
 
-            Random wrand = new Random();
+            Random rnd = new Random();
             // The upper bound of Next is exclusive, so this gives 6 to 10 guards.
-            int gCount = wrand.Next(6, 11); // 6 to 10 guards
+            int guardCount = rnd.Next(6, 11); // 6 to 10 guards
             
-            for (int i = 0; i < gCount; i++)
+            for (int i = 0; i < guardCount; i++)
             {
                 // Each offset lies between -10 and +10 m on X and Y around the crash point, with Z
                 // unchanged, so guards spread over a 20 m square.
-                Vector3 offset = new Vector3((float)(wrand.NextDouble() * 20 - 10), (float)(wrand.NextDouble() * 20 - 10), 0f);
-                Ped g = World.CreatePed(gModel, michaelCrashPos + offset, 0f);
+                Vector3 offset = new Vector3((float)(rnd.NextDouble() * 20 - 10), (float)(rnd.NextDouble() * 20 - 10), 0f);
+                Ped g = World.CreatePed(guardModel, michaelCrashPos + offset, 0f);
                 if (g != null)
                 {
                     g.Weapons.Give(WeaponHash.CarbineRifle, 500, true, true);
-                    g.RelationshipGroup = gg;
+                    g.RelationshipGroup = guardGroup;
                     g.BlockPermanentEvents = true;
                     g.AddBlip().Color = BlipColor.Red;
                     g.Task.Combat(Game.Player.Character, TaskCombatFlags.None, TaskThreatResponseFlags.ChoseTargetOnThreatEvent);
@@ -475,13 +475,13 @@ public partial class PrologueOfDeSantaFamily : Script
     private void SpawnMichaelAmandaRagdoll()
     {
         if (amanda != null && amanda.Exists()) amanda.Delete();
-        Model m = new Model(amandaModelName);
-        m.Request(500);
-        if (m.IsLoaded)
+        Model amandaModel = new Model(amandaModelName);
+        amandaModel.Request(500);
+        if (amandaModel.IsLoaded)
         {
             // She is invincible and ragdolled, so she lies injured and cannot die before the
             // player reaches her. She stays down until state 7 cancels the ragdoll.
-            amanda = World.CreatePed(m, amandaRescuePosMichael, 0f);
+            amanda = World.CreatePed(amandaModel, amandaRescuePosMichael, 0f);
             amanda.IsPersistent = true;
             amanda.BlockPermanentEvents = true;
             amanda.IsInvincible = true;

@@ -60,8 +60,8 @@ public partial class PrologueOfDeSantaFamily : Script
         if (amanda != null && amanda.Exists())
         {
             // Uses the entrance rotation if one is stored, otherwise a zero rotation.
-            Vector3 heading = amandaHomeRotations.ContainsKey(AmandaHomeLocation.Entrance) ? amandaHomeRotations[AmandaHomeLocation.Entrance] : Vector3.Zero;
-            SetEntityPose(amanda, position, heading);
+            Vector3 rotation = amandaHomeRotations.ContainsKey(AmandaHomeLocation.Entrance) ? amandaHomeRotations[AmandaHomeLocation.Entrance] : Vector3.Zero;
+            SetEntityPose(amanda, position, rotation);
             if (marriedToAmanda && amandaHomeConfigured)
             {
                 ApplyAmandaRoutineClothes(GetAmandaRoutineSlot());
@@ -192,10 +192,10 @@ public partial class PrologueOfDeSantaFamily : Script
 
             // Rounds up so the display reads 1s until the timer actually runs out, e.g. 400 ms
             // left shows 1s; clamped to 0 once the game time passes the end.
-            int skRemaining = (int)Math.Ceiling((newActivityTimer - Game.GameTime) / 1000f);
-            if (skRemaining < 0) skRemaining = 0;
-            Screen.ShowSubtitle("~y~Workout in progress: " + skRemaining + "s remaining | Press E to skip", 100);
-            if (IsRoomSkipPressed() || Game.GameTime >= newActivityTimer)
+            int remainingSeconds = (int)Math.Ceiling((timedActivityEndTime - Game.GameTime) / 1000f);
+            if (remainingSeconds < 0) remainingSeconds = 0;
+            Screen.ShowSubtitle("~y~Workout in progress: " + remainingSeconds + "s remaining | Press E to skip", 100);
+            if (IsRoomSkipPressed() || Game.GameTime >= timedActivityEndTime)
             {
                 FinishWorkoutActivity();
             }
@@ -208,10 +208,10 @@ public partial class PrologueOfDeSantaFamily : Script
             Function.Call(Hash.DISABLE_CONTROL_ACTION, 0, 24, true);
             Function.Call(Hash.DISABLE_CONTROL_ACTION, 0, 25, true);
 
-            int skRemaining = (int)Math.Ceiling((newActivityTimer - Game.GameTime) / 1000f);
-            if (skRemaining < 0) skRemaining = 0;
-            Screen.ShowSubtitle("~y~Yoga in progress: " + skRemaining + "s remaining | Press E to skip", 100);
-            if (IsRoomSkipPressed() || Game.GameTime >= newActivityTimer)
+            int remainingSeconds = (int)Math.Ceiling((timedActivityEndTime - Game.GameTime) / 1000f);
+            if (remainingSeconds < 0) remainingSeconds = 0;
+            Screen.ShowSubtitle("~y~Yoga in progress: " + remainingSeconds + "s remaining | Press E to skip", 100);
+            if (IsRoomSkipPressed() || Game.GameTime >= timedActivityEndTime)
             {
                 FinishYogaActivity();
             }
@@ -224,10 +224,10 @@ public partial class PrologueOfDeSantaFamily : Script
             Function.Call(Hash.DISABLE_CONTROL_ACTION, 0, 24, true);
             Function.Call(Hash.DISABLE_CONTROL_ACTION, 0, 25, true);
 
-            int skRemaining = (int)Math.Ceiling((newActivityTimer - Game.GameTime) / 1000f);
-            if (skRemaining < 0) skRemaining = 0;
-            Screen.ShowSubtitle("~y~Beach Party: " + skRemaining + "s remaining | Press E to skip", 100);
-            if (IsRoomSkipPressed() || Game.GameTime >= newActivityTimer)
+            int remainingSeconds = (int)Math.Ceiling((timedActivityEndTime - Game.GameTime) / 1000f);
+            if (remainingSeconds < 0) remainingSeconds = 0;
+            Screen.ShowSubtitle("~y~Beach Party: " + remainingSeconds + "s remaining | Press E to skip", 100);
+            if (IsRoomSkipPressed() || Game.GameTime >= timedActivityEndTime)
             {
                 FinishBeachPartyActivity();
             }
@@ -532,11 +532,11 @@ public partial class PrologueOfDeSantaFamily : Script
         Script.Wait(1000);
 
         // The player and Amanda always take opposite gym spots, chosen at random.
-        bool playerInFirstRoom = rng.Next(0, 2) == 0;
-        Vector3 playerGymPos = playerInFirstRoom ? workoutGymPos1 : workoutGymPos2;
-        Vector3 playerGymRot = playerInFirstRoom ? workoutGymRot1 : workoutGymRot2;
-        Vector3 amandaGymPos = playerInFirstRoom ? workoutGymPos2 : workoutGymPos1;
-        Vector3 amandaGymRot = playerInFirstRoom ? workoutGymRot2 : workoutGymRot1;
+        bool playerAtFirstSpot = rng.Next(0, 2) == 0;
+        Vector3 playerGymPos = playerAtFirstSpot ? workoutGymPos1 : workoutGymPos2;
+        Vector3 playerGymRot = playerAtFirstSpot ? workoutGymRot1 : workoutGymRot2;
+        Vector3 amandaGymPos = playerAtFirstSpot ? workoutGymPos2 : workoutGymPos1;
+        Vector3 amandaGymRot = playerAtFirstSpot ? workoutGymRot2 : workoutGymRot1;
 
         if (amanda == null || !amanda.Exists()) SpawnAmandaForActivity(false);
         
@@ -572,7 +572,7 @@ public partial class PrologueOfDeSantaFamily : Script
         if (amanda != null && amanda.Exists()) PlayRoomAnim(amanda, aAnim[0], aAnim[1]);
 
         // The workout lasts 60 seconds unless skipped with E.
-        newActivityTimer = Game.GameTime + 60000;
+        timedActivityEndTime = Game.GameTime + 60000;
         workoutActivityActive = true;
         activityStage = ActivityStage.DoingDemand;
         Screen.FadeIn(700);

@@ -90,8 +90,8 @@ public partial class PrologueOfDeSantaFamily : Script
 
                     if (currentOverallGauge < 40)
                     {
-                        string occupiedMsg = GetRandomText("Room_Scold_LowRel");
-                        ShowAmandaMessageReceived(occupiedMsg);
+                        string scoldMsg = GetRandomText("Room_Scold_LowRel");
+                        ShowAmandaMessageReceived(scoldMsg);
                         Audio.PlaySoundFrontendAndForget("SMS_RECEIVED_OS", "CELL_PHONE_OS_MC_MICHAEL_SOUNDSET");
 
                         statTrust -= 5; statFun -= 5; statLove -= 5;
@@ -737,10 +737,10 @@ public partial class PrologueOfDeSantaFamily : Script
     {
         float z = rotation.Z * (float)Math.PI / 180.0f;
         float x = rotation.X * (float)Math.PI / 180.0f;
-        float num = (float)Math.Cos(x);
+        float cosPitch = (float)Math.Cos(x);
         // Z is treated as yaw and X as pitch, both in degrees. Roll is ignored. Yaw 0 with pitch 0
         // points along +Y.
-        return new Vector3(-(float)Math.Sin(z) * num, (float)Math.Cos(z) * num, (float)Math.Sin(x));
+        return new Vector3(-(float)Math.Sin(z) * cosPitch, (float)Math.Cos(z) * cosPitch, (float)Math.Sin(x));
     }
 
     private void CancelActivityForLatePickup()

@@ -25,11 +25,11 @@ public partial class PrologueOfDeSantaFamily : Script
         Wait(1000);
         // A coin flip picks which mat Michael takes. Amanda always gets the other one, so the two
         // are never placed on the same spot.
-        bool positionFlag = (rng.Next(0, 2) == 0);
-        Vector3 playerPos = positionFlag ? yogaPos1 : yogaPos2;
-        Vector3 playerRot = positionFlag ? yogaRot1 : yogaRot2;
-        Vector3 amandaPos = positionFlag ? yogaPos2 : yogaPos1;
-        Vector3 amandaRot = positionFlag ? yogaRot2 : yogaRot1;
+        bool playerTakesSpot1 = (rng.Next(0, 2) == 0);
+        Vector3 playerPos = playerTakesSpot1 ? yogaPos1 : yogaPos2;
+        Vector3 playerRot = playerTakesSpot1 ? yogaRot1 : yogaRot2;
+        Vector3 amandaPos = playerTakesSpot1 ? yogaPos2 : yogaPos1;
+        Vector3 amandaRot = playerTakesSpot1 ? yogaRot2 : yogaRot1;
         // Amanda is respawned only if she is missing. Every later step re-checks her, because
         // spawning may still leave her null.
         if (amanda == null || !amanda.Exists()) SpawnAmandaForActivity(false);
@@ -42,7 +42,7 @@ public partial class PrologueOfDeSantaFamily : Script
         Function.Call(Hash.TASK_START_SCENARIO_IN_PLACE, player.Handle, "WORLD_HUMAN_YOGA", 0, true);
         if (amanda != null && amanda.Exists()) Function.Call(Hash.TASK_START_SCENARIO_IN_PLACE, amanda.Handle, "WORLD_HUMAN_YOGA", 0, true);
         // The stage ends once GameTime passes this value, 60000 ms after the start.
-        newActivityTimer = Game.GameTime + 60000;
+        timedActivityEndTime = Game.GameTime + 60000;
         yogaActivityActive = true;
         activityStage = ActivityStage.DoingDemand;
         Screen.FadeIn(700);
@@ -113,11 +113,11 @@ public partial class PrologueOfDeSantaFamily : Script
             }
         } catch {}
 
-        bool positionFlag = (rng.Next(0, 2) == 0);
-        Vector3 playerPos = positionFlag ? beachPartyPos1 : beachPartyPos2;
-        Vector3 playerRot = positionFlag ? beachPartyRot1 : beachPartyRot2;
-        Vector3 amandaPos = positionFlag ? beachPartyPos2 : beachPartyPos1;
-        Vector3 amandaRot = positionFlag ? beachPartyRot2 : beachPartyRot1;
+        bool playerTakesSpot1 = (rng.Next(0, 2) == 0);
+        Vector3 playerPos = playerTakesSpot1 ? beachPartyPos1 : beachPartyPos2;
+        Vector3 playerRot = playerTakesSpot1 ? beachPartyRot1 : beachPartyRot2;
+        Vector3 amandaPos = playerTakesSpot1 ? beachPartyPos2 : beachPartyPos1;
+        Vector3 amandaRot = playerTakesSpot1 ? beachPartyRot2 : beachPartyRot1;
         if (amanda == null || !amanda.Exists()) SpawnAmandaForActivity(false);
         SetEntityPose(player, playerPos, playerRot);
         if (amanda != null && amanda.Exists()) SetEntityPose(amanda, amandaPos, amandaRot);
@@ -135,21 +135,21 @@ public partial class PrologueOfDeSantaFamily : Script
             "mini@strip_club@private_dance@part1|priv_dance_p1",
             "anim@mp_player_intcelebrationfemale@cats_cradle|cats_cradle"
         };
-        string[] playerDict = dancePlayerPairs[rng.Next(dancePlayerPairs.Length)].Split('|');
-        string[] amandaDict = danceAmandaPairs[rng.Next(danceAmandaPairs.Length)].Split('|');
-        Function.Call(Hash.REQUEST_ANIM_DICT, playerDict[0]);
-        int guard = 0;
+        string[] playerDance = dancePlayerPairs[rng.Next(dancePlayerPairs.Length)].Split('|');
+        string[] amandaDance = danceAmandaPairs[rng.Next(danceAmandaPairs.Length)].Split('|');
+        Function.Call(Hash.REQUEST_ANIM_DICT, playerDance[0]);
+        int attempts = 0;
         // Waits at most 30 × 50 ms = 1.5 s for the dictionary. If it never loads, the dance is
         // simply not played.
-        while (!Function.Call<bool>(Hash.HAS_ANIM_DICT_LOADED, playerDict[0]) && guard < 30) { Wait(50); guard++; }
+        while (!Function.Call<bool>(Hash.HAS_ANIM_DICT_LOADED, playerDance[0]) && attempts < 30) { Wait(50); attempts++; }
         // Duration -1 with flag 1 loops the clip until tasks are cleared in
         // FinishBeachPartyActivity.
-        if (Function.Call<bool>(Hash.HAS_ANIM_DICT_LOADED, playerDict[0])) Function.Call(Hash.TASK_PLAY_ANIM, player.Handle, playerDict[0], playerDict[1], 8.0f, -8.0f, -1, 1, 0.0f, false, false, false);
+        if (Function.Call<bool>(Hash.HAS_ANIM_DICT_LOADED, playerDance[0])) Function.Call(Hash.TASK_PLAY_ANIM, player.Handle, playerDance[0], playerDance[1], 8.0f, -8.0f, -1, 1, 0.0f, false, false, false);
         if (amanda != null && amanda.Exists()) {
-            Function.Call(Hash.REQUEST_ANIM_DICT, amandaDict[0]);
-            int guard2 = 0;
-            while (!Function.Call<bool>(Hash.HAS_ANIM_DICT_LOADED, amandaDict[0]) && guard2 < 30) { Wait(50); guard2++; }
-            if (Function.Call<bool>(Hash.HAS_ANIM_DICT_LOADED, amandaDict[0])) Function.Call(Hash.TASK_PLAY_ANIM, amanda.Handle, amandaDict[0], amandaDict[1], 8.0f, -8.0f, -1, 1, 0.0f, false, false, false);
+            Function.Call(Hash.REQUEST_ANIM_DICT, amandaDance[0]);
+            int amandaAttempts = 0;
+            while (!Function.Call<bool>(Hash.HAS_ANIM_DICT_LOADED, amandaDance[0]) && amandaAttempts < 30) { Wait(50); amandaAttempts++; }
+            if (Function.Call<bool>(Hash.HAS_ANIM_DICT_LOADED, amandaDance[0])) Function.Call(Hash.TASK_PLAY_ANIM, amanda.Handle, amandaDance[0], amandaDance[1], 8.0f, -8.0f, -1, 1, 0.0f, false, false, false);
         }
         string[] celebClips = new string[] { "CELEBRATION_01", "CELEBRATION_02", "CELEBRATION_03" };
         try { string clip = celebClips[rng.Next(celebClips.Length)]; Function.Call(Hash.PLAY_SOUND_FRONTEND, -1, clip, "HUD_FRONTEND_DEFAULT_SOUNDSET", false); } catch {}
@@ -157,7 +157,7 @@ public partial class PrologueOfDeSantaFamily : Script
         // the party from starting.
         try { Function.Call(unchecked((Hash)(-45715525624006598L)), "LIFESTYLE", "MUSIC_ONEOFTHEFEW"); } catch {}
         SpawnBeachPartyPeds();
-        newActivityTimer = Game.GameTime + 60000;
+        timedActivityEndTime = Game.GameTime + 60000;
         activityStage = ActivityStage.DoingDemand;
         beachPartyActive = true;
         Screen.FadeIn(700);
@@ -209,8 +209,8 @@ public partial class PrologueOfDeSantaFamily : Script
             string dict = male ? maleDances[danceIndex, 0] : femaleDances[danceIndex, 0];
             string clip = male ? maleDances[danceIndex, 1] : femaleDances[danceIndex, 1];
             Function.Call(Hash.REQUEST_ANIM_DICT, dict);
-            int guard = 0;
-            while (!Function.Call<bool>(Hash.HAS_ANIM_DICT_LOADED, dict) && guard < 30) { Wait(50); guard++; }
+            int attempts = 0;
+            while (!Function.Call<bool>(Hash.HAS_ANIM_DICT_LOADED, dict) && attempts < 30) { Wait(50); attempts++; }
             if (Function.Call<bool>(Hash.HAS_ANIM_DICT_LOADED, dict)) Function.Call(Hash.TASK_PLAY_ANIM, newPed.Handle, dict, clip, 8.0f, -8.0f, -1, 1, 0.0f, false, false, false);
             beachPartyPeds.Add(newPed);
             // This short pause between spawns yields to the game so that spawning 30 peds does not
@@ -341,7 +341,7 @@ public partial class PrologueOfDeSantaFamily : Script
         }
         // Lets boarding run behind the black screen before the fade-in.
         Wait(1200);
-        // The boat ride uses its own end time rather than newActivityTimer.
+        // The boat ride uses its own end time rather than timedActivityEndTime.
         boatRideEndTime = Game.GameTime + 60000;
         activityStage = ActivityStage.DoingDemand;
         Screen.FadeIn(700);

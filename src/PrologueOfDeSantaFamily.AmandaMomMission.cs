@@ -128,7 +128,7 @@ public partial class PrologueOfDeSantaFamily : Script
 
             if (!anyAlive)
             {
-                SpawnBossAmanda();
+                SpawnBossBeverly();
                 Screen.ShowSubtitle(GetText("Sub_KillAmanda"), 10000);
                 Notification.PostTicker(GetText("Amanda_Fight_Start"), false, false);
                 amandaMissionState = 6;
@@ -192,7 +192,7 @@ public partial class PrologueOfDeSantaFamily : Script
                     // The walk clipset and the damage are applied after revival so she moves hurt
                     // until the hospital resets them.
                     Function.Call(Hash.REQUEST_ANIM_SET, "move_m@drunk@verydrunk");
-                    int guard = 0; while (!Function.Call<bool>(Hash.HAS_ANIM_SET_LOADED, "move_m@drunk@verydrunk") && guard < 30) { Wait(50); guard++; }
+                    int attempts = 0; while (!Function.Call<bool>(Hash.HAS_ANIM_SET_LOADED, "move_m@drunk@verydrunk") && attempts < 30) { Wait(50); attempts++; }
                     Function.Call(Hash.SET_PED_MOVEMENT_CLIPSET, amanda.Handle, "move_m@drunk@verydrunk", 1f);
                     Function.Call(Hash.APPLY_PED_DAMAGE_PACK, amanda.Handle, "BigHitByVehicle", 0f, 1f);
                     Function.Call(Hash.APPLY_PED_BLOOD, amanda.Handle, 3, 0f, 0f, 0f, "wound_sheet");
@@ -365,7 +365,7 @@ public partial class PrologueOfDeSantaFamily : Script
             Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 5, relGroup.Hash, Game.Player.Character.RelationshipGroup.Hash);
             Function.Call(Hash.SET_RELATIONSHIP_BETWEEN_GROUPS, 5, Game.Player.Character.RelationshipGroup.Hash, relGroup.Hash);
 
-            Vector3[] spawnPoints = new Vector3[] { amandaGuard1, amandaGuard2 };
+            Vector3[] spawnPoints = new Vector3[] { amandaGuardPos1, amandaGuardPos2 };
 
             foreach (var pos in spawnPoints)
             {
@@ -386,7 +386,7 @@ public partial class PrologueOfDeSantaFamily : Script
             for (int i = 0; i < 6; i++)
             {
                 Vector3 offset = new Vector3((float)(rnd.NextDouble() * 6 - 3), (float)(rnd.NextDouble() * 6 - 3), 0f);
-                Ped g = World.CreatePed(guardModel, amandaGuard1 + offset);
+                Ped g = World.CreatePed(guardModel, amandaGuardPos1 + offset);
                 if (g != null && g.Exists())
                 {
                     g.Weapons.Give(WeaponHash.AssaultRifle, 500, true, true);
@@ -444,13 +444,13 @@ public partial class PrologueOfDeSantaFamily : Script
             Vector3 playerPos = Game.Player.Character.Position;
             // The wave is centred 10 units behind the player, facing direction negated, and spread
             // within plus or minus 5 units.
-            Vector3 garagePos = playerPos - (Game.Player.Character.ForwardVector * 10f);
+            Vector3 waveCenter = playerPos - (Game.Player.Character.ForwardVector * 10f);
             
             Random rnd = new Random();
             for (int i = 0; i < 8; i++)
             {
                 Vector3 offset = new Vector3((float)(rnd.NextDouble() * 10 - 5), (float)(rnd.NextDouble() * 10 - 5), 0f);
-                Ped guard = World.CreatePed(guardModel, garagePos + offset);
+                Ped guard = World.CreatePed(guardModel, waveCenter + offset);
                 if (guard != null && guard.Exists())
                 {
                     guard.Weapons.Give(WeaponHash.AssaultRifle, 500, true, true);
@@ -464,7 +464,7 @@ public partial class PrologueOfDeSantaFamily : Script
         }
     }
 
-    private void SpawnBossAmanda()
+    private void SpawnBossBeverly()
     {
         if (beverly != null && beverly.Exists())
         {
@@ -521,18 +521,18 @@ public partial class PrologueOfDeSantaFamily : Script
 
         try
         {
-            Ped[] nearbyPeds = World.GetAllPeds();
+            Ped[] allPeds = World.GetAllPeds();
             int amandaHash = new Model(amandaModelName).Hash;
-            int guardHash = new Model("a_m_y_vinewood_02").Hash;
-            int rickHash = new Model("ig_amandatownley").Hash;
-            int rickCsHash = new Model("cs_amandatownley").Hash;
-            int michaelHash = new Model("ig_tracydisanto").Hash;
-            int michaelCsHash = new Model("cs_tracydisanto").Hash;
-            int trevorHash = new Model("ig_jimmydisanto").Hash;
-            int trevorCsHash = new Model("cs_jimmydisanto").Hash;
-            int kidnappedAmandaHash = new Model("s_f_y_migrant_01").Hash;
+            int rickHash = new Model("a_m_y_vinewood_02").Hash;
+            int amandaIgHash = new Model("ig_amandatownley").Hash;
+            int amandaCsHash = new Model("cs_amandatownley").Hash;
+            int tracyHash = new Model("ig_tracydisanto").Hash;
+            int tracyCsHash = new Model("cs_tracydisanto").Hash;
+            int jimmyHash = new Model("ig_jimmydisanto").Hash;
+            int jimmyCsHash = new Model("cs_jimmydisanto").Hash;
+            int migrantHash = new Model("s_f_y_migrant_01").Hash;
 
-            foreach (Ped ped in nearbyPeds)
+            foreach (Ped ped in allPeds)
             {
                 if (ped == null || !ped.Exists() || ped == Game.Player.Character)
                 {
@@ -541,12 +541,12 @@ public partial class PrologueOfDeSantaFamily : Script
 
                 bool shouldHide = false;
 
-                if (ped.Model.Hash == amandaHash || ped.Model.Hash == rickHash || ped.Model.Hash == rickCsHash || ped.Model.Hash == michaelHash || ped.Model.Hash == michaelCsHash || ped.Model.Hash == trevorHash || ped.Model.Hash == trevorCsHash)
+                if (ped.Model.Hash == amandaHash || ped.Model.Hash == amandaIgHash || ped.Model.Hash == amandaCsHash || ped.Model.Hash == tracyHash || ped.Model.Hash == tracyCsHash || ped.Model.Hash == jimmyHash || ped.Model.Hash == jimmyCsHash)
                 {
                     // Hide every copy of these models except the mission's own Amanda
                     shouldHide = (amanda == null || ped.Handle != amanda.Handle);
                 }
-                else if (ped.Model.Hash == guardHash)
+                else if (ped.Model.Hash == rickHash)
                 {
                     // Hide only once Rick's mission is triggered or completed
                     if (RickMissionCompleted || RickMissionState > 0)
@@ -558,7 +558,7 @@ public partial class PrologueOfDeSantaFamily : Script
                         }
                     }
                 }
-                else if (ped.Model.Hash == kidnappedAmandaHash)
+                else if (ped.Model.Hash == migrantHash)
                 {
                     // Hide only while sneaking and near Amanda's house
                     if (sneakStage != SneakStage.None && ped.Position.DistanceTo(amandaHomeBlipPos) < 60f)

@@ -19,8 +19,8 @@ public partial class PrologueOfDeSantaFamily : Script
         Wait(800);
 
         // Places the player 1.2 units to Amanda's right, facing the same way she does.
-        Vector3 offset = amanda.Position + (amanda.RightVector * 1.2f);
-        SetEntityPose(player, offset, GetEntityRotation(amanda));
+        Vector3 joinPosition = amanda.Position + (amanda.RightVector * 1.2f);
+        SetEntityPose(player, joinPosition, GetEntityRotation(amanda));
 
         // Only slots 1, 5 and 6 have an animation. Any other slot still freezes the player and
         // marks the routine as joined.
@@ -423,12 +423,12 @@ public partial class PrologueOfDeSantaFamily : Script
             Vector3 spawnPos = center + new Vector3((float)(Math.Cos(angle) * radius), (float)(Math.Sin(angle) * radius), 0f);
             // The model index wraps with i % hashes.Length. With 14 guests and 7 hashes, each
             // model is used exactly twice.
-            Model hash = new Model(hashes[i % hashes.Length]);
-            hash.Request(700);
+            Model guestModel = new Model(hashes[i % hashes.Length]);
+            guestModel.Request(700);
             // A guest whose model fails to load within the request timeout is skipped. The spawned
             // count can therefore be below guestCount and leave gaps in the circle.
-            if (!hash.IsLoaded) continue;
-            Ped guest = World.CreatePed(hash, spawnPos, 0f);
+            if (!guestModel.IsLoaded) continue;
+            Ped guest = World.CreatePed(guestModel, spawnPos, 0f);
             if (guest == null || !guest.Exists()) continue;
 
             guest.IsPersistent = true;
@@ -532,7 +532,7 @@ public partial class PrologueOfDeSantaFamily : Script
         if (missionBlip == null)
         {
             // Save blip and intro-rent blip may use different target coordinates.
-            Vector3 blipTarget = introMissionStage == IntroMissionStage.HelpBlip ? blipPos : introRentBlipPos;
+            Vector3 blipTarget = introMissionStage == IntroMissionStage.HelpBlip ? introHelpBlipPos : introRentBlipPos;
             string blipName = introMissionStage == IntroMissionStage.HelpBlip ? "Someone Needs Help" : "Obtain Rent from Trevor's Property";
             missionBlip = World.CreateBlip(blipTarget);
             missionBlip.IsShortRange = false;
@@ -659,7 +659,7 @@ public partial class PrologueOfDeSantaFamily : Script
                 spawnedOnLoad = true;
 
                 introMissionStage = IntroMissionStage.HelpBlip;
-                SetMissionBlip(blipPos, "Someone Needs Help", true);
+                SetMissionBlip(introHelpBlipPos, "Someone Needs Help", true);
             }
         }
     }

@@ -120,13 +120,13 @@ public partial class PrologueOfDeSantaFamily : Script
         // Days that must pass since the last invite: one at an average of 50 or more, otherwise
         // two.
         int reqCooldown = avgStat >= 50 ? 1 : 2;
-        bool firstInviteToday = false;
+        bool inviteCooldownElapsed = false;
         // A stored day above today means the month rolled over, so it counts as a new day rather
         // than waiting out a negative gap.
-        if (lastActivityInviteDay > currentDay) firstInviteToday = true; 
-        else if ((currentDay - lastActivityInviteDay) >= reqCooldown) firstInviteToday = true;
+        if (lastActivityInviteDay > currentDay) inviteCooldownElapsed = true; 
+        else if ((currentDay - lastActivityInviteDay) >= reqCooldown) inviteCooldownElapsed = true;
 
-        if (!firstInviteToday) return;
+        if (!inviteCooldownElapsed) return;
         if (Game.GameTime < nextInviteCheck) return;
         // The roll below runs at most once per 10 seconds, so the 5% chance is per check, not per
         // frame.

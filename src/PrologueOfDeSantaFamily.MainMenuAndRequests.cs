@@ -399,18 +399,18 @@ public partial class PrologueOfDeSantaFamily : Script
         }
 
         // Check Rick Prerequisite
-        int totalStats = (statTrust + statFun + statLove) / 3;
+        int averageStat = (statTrust + statFun + statLove) / 3;
         // The branches run in threshold order, so at an average of 95 with no missions done the
         // Rick branch fires first; each later story stage is reached only after the earlier
         // mission flag is set.
-        if (!RickMissionCompleted && totalStats >= 30)
+        if (!RickMissionCompleted && averageStat >= 30)
         {
             Notification.PostTicker(GetText("Msg_AmandaNotReplying"));
             // Only a state of 0 moves to 1, so asking again while the mission is pending doesn't
             // restart it.
             if (RickMissionState == 0) RickMissionState = 1;
         }
-        else if (!amandaMissionCompleted && totalStats >= 60)
+        else if (!amandaMissionCompleted && averageStat >= 60)
         {
             ShowAmandaMessageReceived(GetText("Amanda_Msg_1"));
             // Script.Wait blocks this script's tick, so the three messages arrive 2 s and then 3 s
@@ -432,7 +432,7 @@ public partial class PrologueOfDeSantaFamily : Script
                 activityBlip.ShowRoute = true;
             }
         }
-        else if (!michaelMissionCompleted && totalStats >= 90)
+        else if (!michaelMissionCompleted && averageStat >= 90)
         {
             ShowAmandaMessageReceived(GetText("Michael_Msg_1"));
             Script.Wait(2000);
@@ -453,7 +453,7 @@ public partial class PrologueOfDeSantaFamily : Script
                 activityBlip.ShowRoute = true;
 
                 // Spawn Michael once when the mission starts so the player can interact immediately
-                SpawnMichaelForMission();
+                SpawnAmandaDadAndCar();
             }
         }
         else if (sneakStage != SneakStage.None)

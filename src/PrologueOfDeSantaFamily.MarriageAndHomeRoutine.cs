@@ -841,12 +841,12 @@ public partial class PrologueOfDeSantaFamily : Script
         if (sneakStage != SneakStage.None)
             return;
 
-        // lastAmandaRoutineCheck throttles the routine to one evaluation every 5000 ms of game
+        // nextAmandaRoutineCheckAt throttles the routine to one evaluation every 5000 ms of game
         // time.
-        if (Game.GameTime < lastAmandaRoutineCheck)
+        if (Game.GameTime < nextAmandaRoutineCheckAt)
             return;
 
-        lastAmandaRoutineCheck = Game.GameTime + 5000;
+        nextAmandaRoutineCheckAt = Game.GameTime + 5000;
 
         ApplyAmandaHomeRoutine(false);
     }
@@ -1335,7 +1335,7 @@ public partial class PrologueOfDeSantaFamily : Script
         // once.
         if (
             !wasNearAmandaRoutine
-            || Game.GameTime > lastAmandaTaskNotify
+            || Game.GameTime > nextAmandaTaskNotifyAt
         )
         {
             Notification.PostTicker(
@@ -1344,7 +1344,7 @@ public partial class PrologueOfDeSantaFamily : Script
                 false
             );
 
-            lastAmandaTaskNotify =
+            nextAmandaTaskNotifyAt =
                 Game.GameTime + 20000;
             
             wasNearAmandaRoutine = true;

@@ -309,7 +309,7 @@ public partial class PrologueOfDeSantaFamily : Script
                     Function.Call(Hash.CLEAR_PED_BLOOD_DAMAGE, amanda);
                     // The drunk walk clipset stays on Amanda until it is reset at the hospital.
                     Function.Call(Hash.REQUEST_ANIM_SET, "move_m@drunk@verydrunk");
-                    int guard = 0; while (!Function.Call<bool>(Hash.HAS_ANIM_SET_LOADED, "move_m@drunk@verydrunk") && guard < 30) { Script.Wait(50); guard++; }
+                    int attempts = 0; while (!Function.Call<bool>(Hash.HAS_ANIM_SET_LOADED, "move_m@drunk@verydrunk") && attempts < 30) { Script.Wait(50); attempts++; }
                     Function.Call(Hash.SET_PED_MOVEMENT_CLIPSET, amanda, "move_m@drunk@verydrunk", 1.0f);
 
                     MakeAmandaCloseCompanion(true);

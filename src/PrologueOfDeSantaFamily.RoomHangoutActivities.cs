@@ -154,9 +154,9 @@ public partial class PrologueOfDeSantaFamily : Script
         {
             // Picks at random which actor stands at the first conversation spot and takes the
             // leaning pose, and which one takes the arms-crossed pose.
-            bool charlotteFirst = rng.Next(0, 2) == 0;
-            Ped speaker = charlotteFirst ? amanda : playerPed;
-            Ped listener = charlotteFirst ? playerPed : amanda;
+            bool amandaFirst = rng.Next(0, 2) == 0;
+            Ped speaker = amandaFirst ? amanda : playerPed;
+            Ped listener = amandaFirst ? playerPed : amanda;
 
             SetRoomPose(speaker, RoomHangoutLocation.Conversation1, roomConversationCoordA, roomConversationRotationA);
             SetRoomPose(listener, RoomHangoutLocation.Conversation2, roomConversationCoordB, roomConversationRotationB);
@@ -190,10 +190,10 @@ public partial class PrologueOfDeSantaFamily : Script
         }
         else if (mode == RoomHangoutMode.Music)
         {
-            bool charlotteFirst = rng.Next(0, 2) == 0;
+            bool amandaFirst = rng.Next(0, 2) == 0;
             // Music falls back to the bed coordinates, with one shared heading for both actors.
-            SetRoomPose(charlotteFirst ? amanda : playerPed, RoomHangoutLocation.Music1, sleepTogetherAmandaCoord, new Vector3(0f, 0f, 26.9494f));
-            SetRoomPose(charlotteFirst ? playerPed : amanda, RoomHangoutLocation.Music2, sleepTogetherMichaelCoord, new Vector3(0f, 0f, 26.9494f));
+            SetRoomPose(amandaFirst ? amanda : playerPed, RoomHangoutLocation.Music1, sleepTogetherAmandaCoord, new Vector3(0f, 0f, 26.9494f));
+            SetRoomPose(amandaFirst ? playerPed : amanda, RoomHangoutLocation.Music2, sleepTogetherMichaelCoord, new Vector3(0f, 0f, 26.9494f));
             PlayMusicAnim(amanda);
             PlayMusicAnim(playerPed);
         }

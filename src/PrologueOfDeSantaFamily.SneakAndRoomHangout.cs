@@ -19,7 +19,7 @@ public partial class PrologueOfDeSantaFamily : Script
         int hour = Function.Call<int>(Hash.GET_CLOCK_HOURS);
 
         // Integer average of the three stats. For example, 50, 41 and 40 give 131 / 3 = 43.
-        int aggAvg = (statTrust + statFun + statLove) / 3;
+        int averageRelationship = (statTrust + statFun + statLove) / 3;
 
         // ACTIVATION CHECK: Only start new activity missions if other intro missions are done
         bool otherMissionsActive = (RickMissionState != 0 || amandaMissionState != 0 || michaelMissionState != 0);
@@ -30,9 +30,9 @@ public partial class PrologueOfDeSantaFamily : Script
         // Each relationship threshold waits on its intro mission. For example, an average of 35
         // with Rick's mission unfinished blocks everything below, so that mission has to come
         // first.
-        if (!RickMissionCompleted && aggAvg >= 30) return;
-        if (!amandaMissionCompleted && aggAvg >= 60) return;
-        if (!michaelMissionCompleted && aggAvg >= 90) return;
+        if (!RickMissionCompleted && averageRelationship >= 30) return;
+        if (!amandaMissionCompleted && averageRelationship >= 60) return;
+        if (!michaelMissionCompleted && averageRelationship >= 90) return;
 
         // IDLE & AVAILABILITY CHECKS
         if (sneakStage == SneakStage.None && activityStage == ActivityStage.None && storyCompleted)
@@ -40,11 +40,11 @@ public partial class PrologueOfDeSantaFamily : Script
             // Invites only start at 22:00 or later and only at an average of 40 or more. Because
             // of the return below, an idle state with storyCompleted never reaches the stage
             // handlers.
-            if (aggAvg >= 40 && hour >= 22)
+            if (averageRelationship >= 40 && hour >= 22)
             {
                 // Higher affection shortens the wait between invites. An average of 50 or more
                 // allows one every day; 40 to 49 needs two days.
-                int cooldown = aggAvg >= 50 ? 1 : 2;
+                int cooldown = averageRelationship >= 50 ? 1 : 2;
                 // The second test covers month rollover: with last day 30 and current day 2, the
                 // subtraction is negative, but 2 < 30 still lets the invite through.
                 if ((currentDay - lastSneakDay) >= cooldown || currentDay < lastSneakDay)
@@ -306,17 +306,17 @@ public partial class PrologueOfDeSantaFamily : Script
             if (p.Position.DistanceTo(sneakStartCoord) < 3f)
             {
                 int ptsGained = 0;
-                Random pr = new Random();
+                Random rnd = new Random();
                 // A room hangout gives 2 to 4 points, with a 20% chance of a 5. Anything else
                 // gives 3 to 5. Random.Next's upper bound is exclusive.
                 if (currentActivity == "Room Hangout")
                 {
-                    ptsGained = pr.Next(2, 5);
-                    if (pr.Next(0, 100) < 20) ptsGained = 5;
+                    ptsGained = rnd.Next(2, 5);
+                    if (rnd.Next(0, 100) < 20) ptsGained = 5;
                 }
                 else
                 {
-                    ptsGained = pr.Next(3, 6);
+                    ptsGained = rnd.Next(3, 6);
                 }
 
                 // Each stat is capped at 100. For example, 98 + 4 becomes 100.

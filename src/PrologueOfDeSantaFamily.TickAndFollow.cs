@@ -136,17 +136,17 @@ public partial class PrologueOfDeSantaFamily : Script
                 {
                     if (Game.IsControlJustPressed(c))
                     {
-                        Control mappedC = c;
+                        Control boundControl = c;
                         // The weapon wheel controls are stored as the script bumper controls, so
                         // the saved button is the one checked later with IsControlJustPressed.
-                        if (c == Control.WeaponWheelPrev) mappedC = Control.ScriptLB;
-                        if (c == Control.WeaponWheelNext) mappedC = Control.ScriptRB;
+                        if (c == Control.WeaponWheelPrev) boundControl = Control.ScriptLB;
+                        if (c == Control.WeaponWheelNext) boundControl = Control.ScriptRB;
 
-                        controllerMenuButton = mappedC;
+                        controllerMenuButton = boundControl;
                         isBindingController = false;
                         if (bindingControllerItem != null) bindingControllerItem.SetRightLabel(controllerMenuButton.ToString());
                         
-                        Notification.PostTicker(GetText("Msg_Saved", TextCategory.Message).Replace("{VALUE}", mappedC.ToString()), false, false);
+                        Notification.PostTicker(GetText("Msg_Saved", TextCategory.Message).Replace("{VALUE}", boundControl.ToString()), false, false);
                         SaveINI();
                         break;
                     }
@@ -252,12 +252,12 @@ public partial class PrologueOfDeSantaFamily : Script
                     ProcessIntroMission();
 
                     // The intro conversation starts only once, when the player comes within 6 m of
-                    // blipPos; missionStarted is set first so later ticks skip this block while
-                    // the Script.Wait calls below run.
+                    // introHelpBlipPos; missionStarted is set first so later ticks skip this block
+                    // while the Script.Wait calls below run.
                     if (!missionStarted && spawnedOnLoad && introMissionStage == IntroMissionStage.HelpBlip && !storyCompleted && amanda != null && amanda.Exists())
                     {
                         Ped p = Game.Player.Character;
-                        if (p.Position.DistanceTo(blipPos) < 6.0f)
+                        if (p.Position.DistanceTo(introHelpBlipPos) < 6.0f)
                         {
                             missionStarted = true;
                             if (missionBlip != null) { try { missionBlip.Delete(); } catch { } missionBlip = null; }

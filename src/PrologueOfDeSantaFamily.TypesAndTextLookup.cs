@@ -189,12 +189,12 @@ public partial class PrologueOfDeSantaFamily : Script
 
     private string GetRandomText(string key)
     {
-        return GetRandomText(key, InferListCategory(key));
+        return GetRandomText(key, InferTextCategory(key));
     }
 
     private string GetText(string key)
     {
-        return GetText(key, InferListCategory(key));
+        return GetText(key, InferTextCategory(key));
     }
 
     /// <summary>
@@ -225,7 +225,7 @@ public partial class PrologueOfDeSantaFamily : Script
     /// The key's prefix names its category: Msg_ messages, Sub_ instructions, the room menu and
     /// timer labels menu text; everything else is dialogue.
     /// </summary>
-    private PrologueOfDeSantaFamily.TextCategory InferListCategory(string key)
+    private PrologueOfDeSantaFamily.TextCategory InferTextCategory(string key)
     {
         if (key.StartsWith("Msg_")) return PrologueOfDeSantaFamily.TextCategory.Message;
         if (key.StartsWith("Sub_")) return PrologueOfDeSantaFamily.TextCategory.Instruction;
@@ -235,7 +235,7 @@ public partial class PrologueOfDeSantaFamily : Script
 
     private List<string> GetTextList(string key)
     {
-        return GetTextList(key, InferListCategory(key));
+        return GetTextList(key, InferTextCategory(key));
     }
 
     private List<string> GetTextList(string key, PrologueOfDeSantaFamily.TextCategory category)
@@ -263,17 +263,17 @@ public partial class PrologueOfDeSantaFamily : Script
         {
             if (textDb.ContainsKey("Msg_PressYorN"))
             {
-                Dictionary<PrologueOfDeSantaFamily.Language, string> laneDb = textDb["Msg_PressYorN"];
+                Dictionary<PrologueOfDeSantaFamily.Language, string> pressYorNTexts = textDb["Msg_PressYorN"];
                 // The keys are copied into a list because assigning to the dictionary while
                 // enumerating its Keys directly would invalidate the enumerator.
-                List<PrologueOfDeSantaFamily.Language> langs = new List<PrologueOfDeSantaFamily.Language>(laneDb.Keys);
+                List<PrologueOfDeSantaFamily.Language> langs = new List<PrologueOfDeSantaFamily.Language>(pressYorNTexts.Keys);
                 foreach(var lang in langs)
                 {
                     // The replacement matches the exact colour-tagged tokens; a translation that
                     // writes the letter without the surrounding ~y~ / ~w~ or ~r~ / ~w~ codes keeps
                     // its keyboard wording. It rewrites textDb in place, which is why translations
                     // are rebuilt first.
-                    laneDb[lang] = laneDb[lang].Replace("~y~Y~w~", "~y~Right~w~").Replace("~r~N~w~", "~r~Left~w~");
+                    pressYorNTexts[lang] = pressYorNTexts[lang].Replace("~y~Y~w~", "~y~Right~w~").Replace("~r~N~w~", "~r~Left~w~");
                 }
             }
         }

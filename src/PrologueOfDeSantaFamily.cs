@@ -71,7 +71,7 @@ public partial class PrologueOfDeSantaFamily : Script
 
         private readonly Vector3 introRentAmandaRot = new Vector3(0f, 0f, 51.886f);
 
-        private readonly Vector3 blipPos = new Vector3(89.1078f, -1280.208f, 29.0768f);
+        private readonly Vector3 introHelpBlipPos = new Vector3(89.1078f, -1280.208f, 29.0768f);
         private readonly Vector3 carPos = new Vector3(96.0365f, -1280.612f, 28.694f);
         private readonly float carHeading = -86.1563f;
         private readonly Vector3 amandaSpawnPos = new Vector3(97.0225f, -1279.242f, 29.0484f);
@@ -96,7 +96,7 @@ public partial class PrologueOfDeSantaFamily : Script
         private bool workoutActivityActive = false;
         private bool yogaActivityActive = false;
         private bool beachPartyActive = false;
-        private int newActivityTimer = 0;
+        private int timedActivityEndTime = 0;
         private List<Ped> beachPartyPeds = new List<Ped>();
 
 
@@ -229,7 +229,7 @@ public partial class PrologueOfDeSantaFamily : Script
         private int amandaHomeTimer = 0;
         private Blip amandaHomeMoveBlip = null;
         private int lastAmandaRoutineSlot = -1;
-        private int lastAmandaRoutineCheck = 0;
+        private int nextAmandaRoutineCheckAt = 0;
 
         private Dictionary<RoomHangoutLocation, Vector3> roomHangoutLocations = new Dictionary<RoomHangoutLocation, Vector3>();
         private Dictionary<RoomHangoutLocation, Vector3> roomHangoutRotations = new Dictionary<RoomHangoutLocation, Vector3>();
@@ -244,7 +244,7 @@ public partial class PrologueOfDeSantaFamily : Script
         private bool postHomeRoomHangoutPickupAtDefault = false;
         private bool playerJoinedAmandaRoutine = false;
         private int playerJoinedRoutineSlot = -1;
-        private int lastAmandaTaskNotify = 0;
+        private int nextAmandaTaskNotifyAt = 0;
         private bool wasNearAmandaRoutine = false;
 
         private readonly Vector3 sneakStartCoord = new Vector3(-773.9052f, 296.0801f, 85.7266f);
@@ -322,8 +322,8 @@ public partial class PrologueOfDeSantaFamily : Script
 
         private readonly Vector3 amandaTriggerPos = new Vector3(1224.2446f, -1289.307f, 35.2062f);
         private readonly Vector3 amandaCarPos = new Vector3(1212.4744f, -1293.752f, 35.372f);
-        private readonly Vector3 amandaGuard1 = new Vector3(1178.6526f, -1297.326f, 34.7886f);
-        private readonly Vector3 amandaGuard2 = new Vector3(1176.2637f, -1302.812f, 34.792f);
+        private readonly Vector3 amandaGuardPos1 = new Vector3(1178.6526f, -1297.326f, 34.7886f);
+        private readonly Vector3 amandaGuardPos2 = new Vector3(1176.2637f, -1302.812f, 34.792f);
         private readonly Vector3 amandaMissionAmandaPos = new Vector3(1152.1473f, -1285.874f, 34.6624f);
 
         private int[] amandaClothes = new int[3];
