@@ -12,14 +12,12 @@ public partial class PrologueOfDeSantaFamily : Script
     /// </summary>
     private string GenericTranslateText(string english, Language lang)
     {
-        string stripped = english.Replace("Amanda:", "").Replace("Michael:", "").Replace("Rick:", "").Replace("Amanda:", "").Replace("Michael:", "").Trim();
+        string stripped = english.Replace("Amanda:", "").Replace("Michael:", "").Replace("Rick:", "").Trim();
         // Only a prefix at the very start is restored, with a single space; "Rick:Hi" becomes
         // "Rick: Hi".
         if (english.StartsWith("Amanda:")) stripped = "Amanda: " + stripped;
         else if (english.StartsWith("Michael:")) stripped = "Michael: " + stripped;
         else if (english.StartsWith("Rick:")) stripped = "Rick: " + stripped;
-        else if (english.StartsWith("Amanda:")) stripped = "Amanda: " + stripped;
-        else if (english.StartsWith("Michael:")) stripped = "Michael: " + stripped;
         return stripped;
     }
 

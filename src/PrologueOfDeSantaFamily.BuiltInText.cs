@@ -455,8 +455,7 @@ public partial class PrologueOfDeSantaFamily : GTA.Script
             core = english.Substring(colon + 1).Trim();
         }
 
-        string translated = TranslateMarriageCore(core, language);
-        return speakerPrefix + translated;
+        return speakerPrefix + TranslateMarriageCore(core, language);
     }
 
     /// <summary>

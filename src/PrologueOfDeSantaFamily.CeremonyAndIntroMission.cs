@@ -308,8 +308,7 @@ public partial class PrologueOfDeSantaFamily : Script
         try
         {
             Ped player = Game.Player.Character;
-            Ped[] peds = World.GetAllPeds();
-            foreach (Ped ped in peds)
+            foreach (Ped ped in World.GetAllPeds())
             {
                 if (ped == null || !ped.Exists()) continue;
                 if (player != null && player.Exists() && ped.Handle == player.Handle) continue;
@@ -531,7 +530,7 @@ public partial class PrologueOfDeSantaFamily : Script
         // Does nothing while a mission blip exists. SetMissionBlip should be used to replace one.
         if (missionBlip == null)
         {
-            // Save blip and intro-rent blip may use different target coordinates.
+            // The help blip and the intro-rent blip have different target coordinates.
             Vector3 blipTarget = introMissionStage == IntroMissionStage.HelpBlip ? introHelpBlipPos : introRentBlipPos;
             string blipName = introMissionStage == IntroMissionStage.HelpBlip ? "Someone Needs Help" : "Obtain Rent from Trevor's Property";
             missionBlip = World.CreateBlip(blipTarget);

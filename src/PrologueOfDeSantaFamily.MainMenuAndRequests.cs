@@ -384,8 +384,7 @@ public partial class PrologueOfDeSantaFamily : Script
         // Cooldown logic
         if (Game.GameTime < lastActivityCooldownEnd)
         {
-            string raw = GetRandomText("Activity_Cooldown_Refusal").Replace("{ACT}", lastFinishedActivityName);
-            ShowAmandaMessageReceived(raw);
+            ShowAmandaMessageReceived(GetRandomText("Activity_Cooldown_Refusal").Replace("{ACT}", lastFinishedActivityName));
             _menuPool.CloseAllMenus();
             return;
         }
@@ -509,8 +508,7 @@ public partial class PrologueOfDeSantaFamily : Script
 
         if (Game.GameTime < lastActivityCooldownEnd)
         {
-            string raw = GetRandomText("PostHome_Cooldown_Refusal", TextCategory.Message).Replace("{ACT}", lastFinishedActivityName);
-            ShowAmandaMessageReceived(raw);
+            ShowAmandaMessageReceived(GetRandomText("PostHome_Cooldown_Refusal", TextCategory.Message).Replace("{ACT}", lastFinishedActivityName));
             return;
         }
 

@@ -341,8 +341,8 @@ public partial class PrologueOfDeSantaFamily : Script
         if (playerPed != null && playerPed.Exists() && amanda != null && amanda.Exists())
         {
             // Turns both actors to face each other, and sets up an indefinite (-1) look-at.
-            Function.Call(Hash.TASK_TURN_PED_TO_FACE_ENTITY, playerPed.Handle, amanda.Handle, AmandaCloseFollowRefreshMs);
-            Function.Call(Hash.TASK_TURN_PED_TO_FACE_ENTITY, amanda.Handle, playerPed.Handle, AmandaCloseFollowRefreshMs);
+            Function.Call(Hash.TASK_TURN_PED_TO_FACE_ENTITY, playerPed.Handle, amanda.Handle, 1500);
+            Function.Call(Hash.TASK_TURN_PED_TO_FACE_ENTITY, amanda.Handle, playerPed.Handle, 1500);
             Function.Call(Hash.TASK_LOOK_AT_ENTITY, playerPed.Handle, amanda.Handle, -1, 2048, 3);
             Function.Call(Hash.TASK_LOOK_AT_ENTITY, amanda.Handle, playerPed.Handle, -1, 2048, 3);
         }

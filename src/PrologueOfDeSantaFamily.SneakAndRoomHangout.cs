@@ -128,7 +128,7 @@ public partial class PrologueOfDeSantaFamily : Script
                     // happen while the screen is black.
                     Screen.FadeOut(500);
                     Script.Wait(1000);
-                    p.Position = sneakInsideDoor; // ORIGINAL INSIDE COORD
+                    p.Position = sneakInsideDoor;
                     p.Rotation = new Vector3(0f, 0f, -68.4369f);
                     
                     // Forced stealth, noise warnings and getting caught all apply only before
@@ -197,7 +197,7 @@ public partial class PrologueOfDeSantaFamily : Script
 
             // The swap runs once, guarded by cutsceneSwapDone, after the same delay the intro uses
             // as its wait.
-            if (!cutsceneSwapDone && elapsed > AmandaCloseFollowRefreshMs)
+            if (!cutsceneSwapDone && elapsed > 1500)
             {
                 // FREEZE CATCHING MOMENT AND SWAP
                 cutsceneSwapDone = true;
@@ -323,7 +323,6 @@ public partial class PrologueOfDeSantaFamily : Script
                 statTrust = Math.Min(100, statTrust + ptsGained);
                 // Game time in ms. This holds off the next activity for 60 s.
                 lastActivityCooldownEnd = Game.GameTime + 60000; // 1 minute cooldown
-                lastActivityCooldownEnd = Game.GameTime + 60000; // 1 minute cooldown
                 statFun = Math.Min(100, statFun + ptsGained);
                 statLove = Math.Min(100, statLove + ptsGained);
                 UpdateRelationshipLabels();
@@ -389,7 +388,7 @@ public partial class PrologueOfDeSantaFamily : Script
         Screen.FadeOut(1200);
         // The wait runs under the 1200 ms fade so the actors can be deleted and the player
         // teleported unseen.
-        Script.Wait(AmandaCloseFollowRefreshMs);
+        Script.Wait(1500);
         FreezeRoomHangoutActors(false);
         
         if (amanda != null && amanda.Exists()) amanda.Delete();
@@ -448,7 +447,7 @@ public partial class PrologueOfDeSantaFamily : Script
         // Organize standard and home menus locally
         if (isHomeAmanda && sneakStage == SneakStage.None)
         {
-            // Scenario B: Inviting her outside (Standard subset menu mapped to custom locations)
+            // She lives here and no sneak is running, so the menu only invites her or edits the spots.
             UIMenuItem invite = new UIMenuItem("Invite Amanda", "Send Amanda an invite to hang out in the room.");
             UIMenuItem edit = new UIMenuItem("Edit Locations", "Edit the room hangout positions.");
             roomHangoutMenu.AddItem(invite);
@@ -465,7 +464,7 @@ public partial class PrologueOfDeSantaFamily : Script
         }
         else
         {
-            // Scenario C or D: Already inside the bedroom (full premium dynamic list & setups)
+            // In her bedroom: the full activity list, with the location setup first while it is missing.
             if (this.marriedToAmanda && this.amandaHomeConfigured && !this.roomHangoutLocationsConfigured)
             {
                 AddRoomHangoutMenuItem("setup", "Setup Room Hangout Locations", "Set all home room hangout locations first.", true);
@@ -514,7 +513,7 @@ public partial class PrologueOfDeSantaFamily : Script
     {
         if (action == "invite_amanda")
         {
-            // Scenario B: Invitation from Pause Menu when home
+            // The home menu's invite sends her a room hangout request.
             try { if (roomHangoutMenu != null) roomHangoutMenu.Visible = false; } catch { }
             StartPostHomeActivityRequest("Room Hangout", false); // false means she is outside
             return;

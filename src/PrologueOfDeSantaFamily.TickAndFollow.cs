@@ -70,8 +70,8 @@ public partial class PrologueOfDeSantaFamily : Script
             
             DropIntroMapProp();
 
-            Function.Call(Hash.TASK_TURN_PED_TO_FACE_ENTITY, amanda.Handle, Game.Player.Character.Handle, AmandaCloseFollowRefreshMs);
-            Script.Wait(AmandaCloseFollowRefreshMs);
+            Function.Call(Hash.TASK_TURN_PED_TO_FACE_ENTITY, amanda.Handle, Game.Player.Character.Handle, 1500);
+            Script.Wait(1500);
             Function.Call(Hash.FREEZE_ENTITY_POSITION, amanda.Handle, true);
         }
 
