@@ -9,6 +9,10 @@ using NativeUI;
 
 public partial class PrologueOfDeSantaFamily : Script
 {
+    // Settings lines are only one line per hangout location,
+    // "RoomLoc_<name>=x,y,z,rx,ry,rz" with a trailing newline; a location with no stored
+    // position writes nothing, and a missing rotation is saved as zeros so every written
+    // line has six numbers.
     private string GetRoomHangoutLocationSaveLines()
     {
         string content = "";
@@ -400,10 +404,6 @@ public partial class PrologueOfDeSantaFamily : Script
             case "ChooseLanguageDesc": return PickMenuText(english, "Language choose karo.", "Language choose kar.", "Scegli una lingua.", "Vyberite yazyk.", "Escolha um idioma.", "Language choose pannunga.", "Elige un idioma.", "Wybierz jezyk.", "Zaban ra entekhab kon.", "Ekhtar lugha.", "Choose a language.", "Choisis une langue.", "Language choose kara.", "Pilih bahasa.", "Choose a language.", "Choose a language.");
             case "LanguageSaved": return PickMenuText(english, "Language save ho gayi.", "Language save ho gayi.", "Lingua salvata.", "Yazyk sokhranen.", "Idioma salvo.", "Language save achu.", "Idioma guardado.", "Jezyk zapisany.", "Zaban save shod.", "El lugha etsaveet.", "Language saved.", "Langue enregistree.", "Language save zali.", "Bahasa disimpan.", "Language saved.", "Language saved.");
             case "OrderYourMod": return PickMenuText(english, "ORDER YOUR MOD", "ORDER YOUR MOD", "ORDINA IL TUO MOD", "ZAKAZHI MOD", "ENCOMENDE SEU MOD", "ORDER YOUR MOD", "PIDE TU MOD", "ZAMOW MOD", "MOD SEFARESH DEH", "OTLOB MOD", "ORDER YOUR MOD", "COMMANDE TON MOD", "ORDER YOUR MOD", "PESAN MOD", "ORDER YOUR MOD", "ORDER YOUR MOD");
-            // Settings lines are only one line per hangout location,
-            // "RoomLoc_<name>=x,y,z,rx,ry,rz" with a trailing newline; a location with no stored
-            // position writes nothing, and a missing rotation is saved as zeros so every written
-            // line has six numbers.
             case "ContactDeveloper": return PickMenuText(english, "CONTACT DEVELOPER", "CONTACT DEVELOPER", "CONTATTA DEVELOPER", "SVYAZ S RAZRABOTCHIKOM", "CONTATAR DESENVOLVEDOR", "CONTACT DEVELOPER", "CONTACTAR DESARROLLADOR", "KONTAKT Z DEVELOPEREM", "TAMAS BA DEVELOPER", "TAWASEL MA DEVELOPER", "CONTACT DEVELOPER", "CONTACT DEVELOPER", "CONTACT DEVELOPER", "HUBUNGI DEVELOPER", "CONTACT DEVELOPER", "CONTACT DEVELOPER");
             case "PressKey": return PickMenuText(english, "Key dabao...", "Key daba...", "Premi tasto...", "Nazhmite klavishu...", "Pressione tecla...", "Key press pannunga...", "Pulsa tecla...", "Nacisnij klawisz...", "Key bezan...", "Dos zer...", "Press key...", "Appuie touche...", "Key daba...", "Tekan tombol...", "Press key...", "Press key...");
             case "PressButton": return PickMenuText(english, "Button dabao...", "Button daba...", "Premi pulsante...", "Nazhmite knopku...", "Pressione botao...", "Button press pannunga...", "Pulsa boton...", "Nacisnij przycisk...", "Button bezan...", "Dos button...", "Press button...", "Appuie bouton...", "Button daba...", "Tekan tombol...", "Press button...", "Press button...");
